@@ -89,7 +89,7 @@ new SqlParameter("@Computer",SqlDbType.VarChar,50)
                 return DbHelper.RunProcedureDataSet("USP_CardInMoneyTemporary_CancelApproval", spNames, "DT1").Tables[0].Rows[0][0].ToString().Trim();
 
         }
-        public string Add(CardInMoney model)
+        public string Add(Member.MemberModel.CardInMoney model)
         {
             SqlParameter[] spNames ={
 new SqlParameter("@ID",SqlDbType.VarChar,50),

@@ -150,7 +150,7 @@ namespace Member.MemberDAL
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public string BuyCourse(CardConsume model, string courseCode, string courseCount, string chargeID)
+        public string BuyCourse(Member.MemberModel.CardConsume model, string courseCode, string courseCount, string chargeID)
         {
             string returnValue = "";
             StringBuilder strSql = new StringBuilder();
