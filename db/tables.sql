@@ -83,7 +83,10 @@ CREATE TABLE Member (
     DrivingLicense varchar(10) NULL,
     NextDLAnnualDate datetime NULL,
     Company varchar(100) NULL,
-    IsCompany bit NULL
+    IsCompany bit NULL,
+    Creator varchar(50) NULL,
+    Modifier varchar(50) NULL,
+    Computer varchar(50) NULL
 )
 GO
 
