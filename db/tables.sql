@@ -84,7 +84,6 @@ CREATE TABLE Member (
     NextDLAnnualDate datetime NULL,
     Company varchar(100) NULL,
     IsCompany bit NULL,
-    Creator varchar(50) NULL,
     Modifier varchar(50) NULL,
     Computer varchar(50) NULL
 )

@@ -30,7 +30,7 @@ BEGIN
         NextMaintenanceDate, ComeFrom, Interest, NextMaintenance, Warranty, WarrantyCourse, AnnualDate, ToFactoryDate, Photo,
         Displacement, Application, [Level], CarRemark, LastCourse, LinkManFax, LinkManAddress, TransmissionCaseType, DayOfDelivery,
         Mobile2, LastMaintenanceDate1, LastMaintenance1, LastMaintenanceDate2, LastMaintenance2, ForeBaffleType, ForeQuarterBaffleType,
-        RearFlankBaffleType, BackBaffleType, Creator, Computer, DrivingLicense, NextDLAnnualDate, Company, IsCompany)
+        RearFlankBaffleType, BackBaffleType, Computer, DrivingLicense, NextDLAnnualDate, Company, IsCompany)
     VALUES (@OID, @FirstName, @LastName, @NickName, @IDCard, @Sex, @BirthDate, @Password, @MemberType, @Address, @City, @Province,
         @LinkMan, @PostalCode, @Department, @Position, @Mobile, @WorkTel, @WorkTelExt, @HomeTel, @Email, @Remark, @SaleMan, @CarType, @CarNo,
         @CarVinNo, @CarColor, @CarTakeDate, @CarFirstDate, @CarInsureOverdue, @FileCode, @QQ, @TypeOfCar, @Design, @Engine, @TransmissionCase,
@@ -38,7 +38,7 @@ BEGIN
         @NextMaintenanceDate, @ComeFrom, @Interest, @NextMaintenance, @Warranty, @WarrantyCourse, @AnnualDate, @ToFactoryDate, @Photo,
         @Displacement, @Application, @Level, @CarRemark, @LastCourse, @LinkManFax, @LinkManAddress, @TransmissionCaseType, @DayOfDelivery,
         @Mobile2, @LastMaintenanceDate1, @LastMaintenance1, @LastMaintenanceDate2, @LastMaintenance2, @ForeBaffleType, @ForeQuarterBaffleType,
-        @RearFlankBaffleType, @BackBaffleType, @Creator, @Computer, @DrivingLicense, @NextDLAnnualDate, @Company, @IsCompany)
+        @RearFlankBaffleType, @BackBaffleType, @Computer, @DrivingLicense, @NextDLAnnualDate, @Company, @IsCompany)
     SET @MemberID = SCOPE_IDENTITY()
     SELECT @MemberID
 END

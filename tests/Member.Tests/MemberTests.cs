@@ -40,8 +40,8 @@ namespace Member.Tests
 
             Assert.Equal(id, customers.GetMaxMemberID());
             DataRow row = Sql("select * from Member where MemberID=" + id).Rows[0];
-            Assert.Equal(new object[] { "A1-add" + connectionType, 1, "admin", "A1公司", true, 5000m, new DateTime(2024, 9, 5) },
-                new[] { row["FirstName"], row["OID"], row["Creator"], row["Company"], row["IsCompany"], row["NextMaintenance"], row["NextMaintenanceDate"] });
+            Assert.Equal(new object[] { "A1-add" + connectionType, 1, Environment.MachineName, "A1公司", true, 5000m, new DateTime(2024, 9, 5) },
+                new[] { row["FirstName"], row["OID"], row["Computer"], row["Company"], row["IsCompany"], row["NextMaintenance"], row["NextMaintenanceDate"] });
 
             var old = NewMember("A1-addold" + connectionType);
             old.OID = 2;
