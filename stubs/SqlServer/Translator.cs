@@ -566,7 +566,11 @@ namespace SqlServerStandIn
             {
                 case "getdate": case "getutcdate": case "sysdatetime": case "current_timestamp": return "tsql_getdate()";
                 case "newid": return "tsql_newid()";
-                case "isnull": return "ifnull(" + Args(a) + ")";
+                case "isnull":
+                    SqlType checkType = InferType(a[0], scope), replacementType = a.Count > 1 ? InferType(a[1], scope) : null;
+                    if (checkType != null && checkType.Kind == SqlKind.NVarChar && replacementType != null && replacementType.Kind != SqlKind.NVarChar)
+                        return "ifnull(" + Emit(a[0]) + ",tsql_convert('nvarchar'," + Emit(a[1]) + ",NULL," + Quote(Decl(replacementType)) + ",0))";
+                    return "ifnull(" + Args(a) + ")";
                 case "len": case "datalength": case "substring": case "charindex": case "replace": case "replicate": case "space":
                 case "reverse": case "stuff": case "round": case "isnumeric": case "isdate": case "floor": case "ceiling": case "object_id":
                     return "tsql_" + name + "(" + Args(a) + ")";
