@@ -28,15 +28,15 @@ namespace Member.Tests
         public void ForegroundLooksUpCardsByCode(string connectionType)
         {
             Login(connectionType);
-            Exec("delete from CardInfo where CardNo='FG" + connectionType + "'; insert into CardInfo(CardNo,MemberID,ICCardID) values('FG" + connectionType + "',42,'IC" + connectionType + "')");
+            Exec("delete from CardInfo where CardNo='FG" + connectionType + "'; insert into CardInfo(CardNo,MemberID,ICCardID) values('FG" + connectionType + "',-42,'IC" + connectionType + "')");
             var foreground = new ucSAForeground();
 
             Assert.Equal("FG" + connectionType, foreground.CardNoSelByCode("select CardNo from CardInfo where ICCardID='IC" + connectionType + "'"));
-            Assert.Equal("42", foreground.MemberIDSelByCode("select MemberID from CardInfo where CardNo='FG" + connectionType + "'"));
+            Assert.Equal("-42", foreground.MemberIDSelByCode("select MemberID from CardInfo where CardNo='FG" + connectionType + "'"));
             Assert.Equal("", foreground.CardNoSelByCode("select CardNo from CardInfo where ICCardID='none'"));
             DataSet both = foreground.DataSel("select CardNo from CardInfo where CardNo='FG" + connectionType + "'; select MemberID from CardInfo where CardNo='FG" + connectionType + "'");
             Assert.Equal(2, both.Tables.Count);
-            Assert.Equal(42, both.Tables[1].Rows[0][0]);
+            Assert.Equal(-42, both.Tables[1].Rows[0][0]);
         }
     }
 }

@@ -229,7 +229,7 @@ namespace Member.Tests
             Login(connectionType);
             int code = 960 + int.Parse(connectionType);
             Exec("delete from CardType where TypeCode=" + code + "; delete from ConsumeItem where CardType=" + code + "; delete from CardInfo where CardNo='A5-T" + connectionType + "'");
-            Exec("insert into CardInfo(CardNo,MemberID,CardTypeCode) values('A5-T" + connectionType + "',1," + code + ")");
+            Exec("insert into CardInfo(CardNo,MemberID,CardTypeCode) values('A5-T" + connectionType + "',-5," + code + ")");
             var types = new CardType();
             var model = new MemberModel.CardType { TypeCode = code, CardTypeName = "A5-银卡", CardLevel = "二级", CardMoney = 500, CardUpMoney = 1000, YearFee = 12.5m, DiscountByYearFee = true, PeriodOfValidity = 1, POVUnit = "年", YearFeeIntegral = 5, CardUpDeductIntegral = 2 };
 
