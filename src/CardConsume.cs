@@ -239,7 +239,7 @@ namespace Member.MemberDAL
 					model.DiscountFee=decimal.Parse(ds.Tables[0].Rows[0]["DiscountFee"].ToString());
 				}
 				model.Remark=ds.Tables[0].Rows[0]["Remark"].ToString();
-                model.SaleMan = ds.Tables[0].Rows[0]["Remark"].ToString();
+                model.SaleMan = ds.Tables[0].Rows[0]["SaleMan"].ToString();
 				if(ds.Tables[0].Rows[0]["CreateDate"].ToString()!="")
 				{
 					model.CreateDate=DateTime.Parse(ds.Tables[0].Rows[0]["CreateDate"].ToString());
