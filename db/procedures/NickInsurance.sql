@@ -48,3 +48,48 @@ BEGIN
     END
 END
 GO
+
+-- Answers RETURN 1 when the insurance record exists, else 0.
+CREATE PROCEDURE UP_NickInsurance_Exists
+    @ID nvarchar(50)
+AS
+BEGIN
+    IF EXISTS (SELECT 1 FROM NickInsurance WHERE ID = @ID)
+        RETURN 1
+    RETURN 0
+END
+GO
+
+-- Changes an insurance record.
+CREATE PROCEDURE UP_NickInsurance_Update
+    @ID nvarchar(50),
+    @CardNo nvarchar(50),
+    @SumFee decimal(18,2),
+    @DiscountFee decimal(18,2),
+    @IsNick bit,
+    @InsuranceAmount decimal(18,2),
+    @BalanceAmount decimal(18,2),
+    @Maturity datetime,
+    @Sales nvarchar(50),
+    @Creator nvarchar(50),
+    @CreateDate datetime
+AS
+BEGIN
+    UPDATE NickInsurance SET CardNo = @CardNo, SumFee = @SumFee, DiscountFee = @DiscountFee, IsNick = @IsNick, InsuranceAmount = @InsuranceAmount,
+        BalanceAmount = @BalanceAmount, Maturity = @Maturity, Sales = @Sales, Creator = @Creator, CreateDate = @CreateDate
+    WHERE ID = @ID
+END
+GO
+
+-- Deletes an insurance record; answers a message.
+CREATE PROCEDURE USP_Del_NickInsurance
+    @ID nvarchar(50)
+AS
+BEGIN
+    DELETE FROM NickInsurance WHERE ID = @ID
+    IF @@ROWCOUNT = 0
+        SELECT N'该保险记录不存在'
+    ELSE
+        SELECT N'删除成功'
+END
+GO
