@@ -466,7 +466,7 @@ namespace Member.MemberDAL
         /// </summary>
         public int SetPause(string cardno)
         {
-            string sql = "Update CardInfo set IsVaild=1 where CardNo='" + EscapeSql(cardno)
+            string sql = "Update CardInfo set IsVaild=0 where CardNo='" + EscapeSql(cardno)
                        + "';Insert into CardPause(CardNo,PauseDate) values ('" + EscapeSql(cardno) + "','" + DateTime.Today + "')";
             CommonFunction.WriteLog("暂停会员卡,会员卡号:" + cardno, "会员卡管理");
             if (CommonFunction.DataBaseConnectionType == "2")
@@ -488,7 +488,7 @@ namespace Member.MemberDAL
             }
             else
             {
-                strSql.AppendLine("Update CardInfo set IsVaild=0 where CardNo='" + EscapeSql(cardno) + "'");
+                strSql.AppendLine("Update CardInfo set IsVaild=1 where CardNo='" + EscapeSql(cardno) + "'");
                 string sql = "Select PauseDate from CardPause where ID=(Select Max(ID) as MaxID from CardPause where CardNo='" + EscapeSql(cardno) + "')";
                 double pauseDays = 0;
                 object obj;
@@ -502,7 +502,7 @@ namespace Member.MemberDAL
                     TimeSpan timeSpan = DateTime.Today - pauseDate;
                     pauseDays = timeSpan.TotalDays;
                 }
-                strSql.AppendLine(";Update CardInfo set EndDate=DateAdd(dd," + pauseDays + ",EndDate)");
+                strSql.AppendLine(";Update CardInfo set EndDate=DateAdd(dd," + pauseDays + ",EndDate) where CardNo='" + EscapeSql(cardno) + "'");
                 strSql.AppendLine("Insert into CardRevisionHistory(ID,Variable,CardNo,IsMainCard,Remark,CreateDate,Creator,OID) ");
                 strSql.AppendLine("values('" + CommonFunction.OrgID.ToString() + "'+[dbo].[fn_GetMaxNum]('CardRevisionHistory'," + CommonFunction.OrgID.ToString() + "),'重新启用','" + EscapeSql(cardno) + "',1,'" + EscapeSql(why) + "',getdate(),'" + CommonFunction.UserID + "'," + CommonFunction.OrgID.ToString() + ")");
             }
