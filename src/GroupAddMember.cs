@@ -131,7 +131,7 @@ namespace Member.MemberDAL
 		{
 			int rowsAffected = 0;
 			SqlParameter[] parameters = {
-					new SqlParameter("@GroupD", SqlDbType.Int,4),
+					new SqlParameter("@GroupID", SqlDbType.Int,4),
 					new SqlParameter("@MemberID", SqlDbType.Int,4)			};
 			parameters[0].Value = GroupID;
 			parameters[1].Value = MemberID;

@@ -119,6 +119,7 @@ namespace Member.MemberDAL
             sql.AppendLine("");
             sql.AppendLine("    INSERT INTO SysLog(Infomation,OperateModule,OperateMan,OperateTime)");
             sql.AppendLine("    VALUES('修改密码,(会员卡号:" + cardNo + ")','会员资料','" + EscapeSql(Environment.MachineName) + ":" + EscapeSql(CommonFunction.UserID) + "',GetDate())");
+            sql.AppendLine("COMMIT;");
             sql.AppendLine("END TRY");
             sql.AppendLine("BEGIN CATCH");
             sql.AppendLine("    SELECT ERROR_MESSAGE()");

@@ -301,7 +301,7 @@ namespace Member.MemberDAL
 			parameters[38].Value=(memberOpinion.VisitbackDate2!=null && !(memberOpinion.VisitbackDate2.ToString().Trim() == string.Empty))?(object)memberOpinion.VisitbackDate2:System.DBNull.Value;
 			DataTable dt = new DataTable();
 			if(CommonFunction.DataBaseConnectionType=="2")
-				DbHelper3.ExecuteNonQuery("MemberOpinion_Update",parameters);
+				DbHelper3.RunProcedure("MemberOpinion_Update",parameters,dt);
 			else
 				dt = DbHelper.RunProcedureDaSet("MemberOpinion_Update",parameters,"MemberOpinionUpdate").Tables[0];
 			if(dt.Rows.Count>0)
