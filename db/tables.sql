@@ -398,7 +398,9 @@ CREATE TABLE IniPresent (
     Operator nvarchar(50) NULL,
     OperateTime datetime NULL,
     BalanceGivenMoney decimal(18,2) NULL,
-    IsMerge bit NOT NULL DEFAULT (0)
+    IsMerge bit NOT NULL DEFAULT (0),
+    ManagerAutograph nvarchar(50) NULL,
+    FinanceAutograph nvarchar(50) NULL
 )
 GO
 
