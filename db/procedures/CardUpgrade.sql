@@ -1,6 +1,7 @@
 -- Card level changes: the procedures that CardUpgrade.cs calls.
 
 -- Records a level change (@ID is ignored: the key is an identity; @CardNo comes as char(16)) and returns the new ID.
+-- A change that took place (@IsUpgrade = 1) moves the card to the card type of the new level in its type's family.
 CREATE PROCEDURE UP_CardUpgrade_ADD
     @ID int = 0,
     @CardNo varchar(50),
@@ -18,7 +19,14 @@ AS
 BEGIN
     INSERT INTO CardUpgrade (CardNo, OldLevel, NewLevel, UpgradeType, IsUpgrade, Reason, Remark, CreateDate, Creator, OID, AssociatedID)
     VALUES (RTRIM(@CardNo), @OldLevel, @NewLevel, @UpgradeType, @IsUpgrade, @Reason, @Remark, @CreateDate, @Creator, @OID, @AssociatedID)
-    RETURN SCOPE_IDENTITY()
+    DECLARE @NewID int, @TypeCode int
+    SET @NewID = SCOPE_IDENTITY()
+    SELECT @TypeCode = n.TypeCode FROM CardInfo c INNER JOIN CardType o ON o.TypeCode = c.CardTypeCode
+        INNER JOIN CardType n ON n.CardTypeName = o.CardTypeName AND n.CardLevel = @NewLevel
+    WHERE c.CardNo = RTRIM(@CardNo) AND @IsUpgrade = 1
+    IF @TypeCode IS NOT NULL
+        UPDATE CardInfo SET CardTypeCode = @TypeCode WHERE CardNo = RTRIM(@CardNo)
+    RETURN @NewID
 END
 GO
 

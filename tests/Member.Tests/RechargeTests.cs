@@ -173,9 +173,11 @@ namespace Member.Tests
             recharges.CardTypeUpdate(card, 1200, id, "11");
             DataRow up = Sql("select ID,OldLevel,NewLevel,Reason,Creator from CardUpgrade where AssociatedID='" + id + "'").Rows[0];
             Assert.Equal(new object[] { "普卡", "银卡", "充值自动升级", "自动" }, up.ItemArray.Skip(1).ToArray());
+            Assert.Equal(9302, Scalar("select CardTypeCode from CardInfo where CardNo='" + card + "'"));
 
             recharges.CardTypeUpdateReturn(card, (int)up["ID"]);
             Assert.Equal(new object[] { "银卡", "普卡" }, Sql("select OldLevel,NewLevel from CardUpgrade where CardNo='" + card + "' and Reason='充正自动降级'").Rows[0].ItemArray);
+            Assert.Equal(9301, Scalar("select CardTypeCode from CardInfo where CardNo='" + card + "'"));
             recharges.CardTypeUpdateReturn(card, -1);
             Assert.Equal(2, Scalar("select count(*) from CardUpgrade where CardNo='" + card + "'"));
         }
