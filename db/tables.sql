@@ -261,7 +261,7 @@ CREATE TABLE SysSeting (
 GO
 
 -- Running numbers per table and branch. RunningNumber is the next free number:
--- CardInfo.Untread inserts it as the new CardInMoney.ID; whoever takes it advances it.
+-- CardInfo.Untread inserts it as the new CardInMoney.ID; the trigger on CardInMoney advances it.
 CREATE TABLE TableRunningNumber (
     TableName varchar(50) NOT NULL,
     OID int NOT NULL,
@@ -293,6 +293,13 @@ CREATE TABLE CardInMoney (
     IsMerge bit NOT NULL DEFAULT (0),
     CardProposalID int NOT NULL DEFAULT (0)
 )
+GO
+
+-- Keeps the branches' CardInMoney running numbers above every ID taken, also when CardInfo.Untread takes one.
+CREATE TRIGGER TR_CardInMoney_RunningNumber ON CardInMoney AFTER INSERT
+AS
+    UPDATE TableRunningNumber SET RunningNumber = (SELECT MAX(ID) + 1 FROM CardInMoney)
+    WHERE TableName = 'CardInMoney' AND RunningNumber <= (SELECT MAX(ID) FROM CardInMoney)
 GO
 
 -- Recharge requests waiting for approval (Status: 0 pending, 1 approved, 2 cancelled).

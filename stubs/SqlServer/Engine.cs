@@ -27,6 +27,7 @@ namespace SqlServerStandIn
         internal Session CurrentSession;
         readonly Dictionary<string, ProcInfo> procedures = new Dictionary<string, ProcInfo>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, ProcInfo> functions = new Dictionary<string, ProcInfo>(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, List<ProcInfo>> insertTriggers = new Dictionary<string, List<ProcInfo>>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, string> identities = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, Dictionary<string, SqlType>> columnCache = new Dictionary<string, Dictionary<string, SqlType>>(StringComparer.OrdinalIgnoreCase);
         readonly ConditionalWeakTable<TSqlFragment, Translation> translations = new ConditionalWeakTable<TSqlFragment, Translation>();
@@ -97,7 +98,8 @@ namespace SqlServerStandIn
             }
             if (columns.Count == 0)
                 return null;
-            columnCache[table] = columns;
+            if (!table.Equals("inserted", StringComparison.OrdinalIgnoreCase))
+                columnCache[table] = columns;
             return columns;
         }
 
@@ -105,6 +107,24 @@ namespace SqlServerStandIn
         {
             string id;
             return table != null && identities.TryGetValue(table, out id) && id.Equals(column, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>The AFTER INSERT triggers of a table (the only triggers the stand-in runs).</summary>
+        internal List<ProcInfo> InsertTriggers(string table)
+        {
+            List<ProcInfo> list;
+            return table != null && insertTriggers.TryGetValue(table, out list) ? list : null;
+        }
+
+        internal void CreateTrigger(TriggerStatementBody t)
+        {
+            if (t.TriggerType == TriggerType.InsteadOf || t.TriggerActions.Any(a => a.TriggerActionType != TriggerActionType.Insert))
+                throw new SqlErrorException("Only AFTER INSERT triggers are supported by this stand-in.");
+            string table = t.TriggerObject.Name.BaseIdentifier.Value;
+            List<ProcInfo> list;
+            if (!insertTriggers.TryGetValue(table, out list))
+                insertTriggers[table] = list = new List<ProcInfo>();
+            list.Add(new ProcInfo { Name = t.Name.BaseIdentifier.Value, Parameters = new List<ProcedureParameter>(), Body = t.StatementList.Statements });
         }
 
         internal bool HasIdentity(string table)

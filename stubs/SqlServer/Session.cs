@@ -335,6 +335,9 @@ namespace SqlServerStandIn
                 case ProcedureStatementBody p:
                     engine.CreateProcedure(p);
                     return Flow.Next;
+                case TriggerStatementBody tr:
+                    engine.CreateTrigger(tr);
+                    return Flow.Next;
                 case FunctionStatementBody fn:
                     engine.CreateFunction(fn);
                     return Flow.Next;
@@ -547,20 +550,39 @@ namespace SqlServerStandIn
             if (fmtOnly)
                 return;
             var t = Translate(st, f);
+            var triggers = engine.InsertTriggers(t.InsertTable);
+            string table = t.InsertTable != null ? Translator.Bracket(t.InsertTable) : null;
+            object lastRow = triggers != null ? Scalar("SELECT ifnull(max(rowid),0) FROM " + table) : null;
             int n;
             using (var cmd = Prepare(t, f))
                 n = cmd.ExecuteNonQuery();
-            f.RowCount = n;
             if (t.InsertTable != null && n > 0 && engine.HasIdentity(t.InsertTable))
+                identity = f.ScopeIdentity = Scalar("SELECT last_insert_rowid()");
+            if (triggers != null && n > 0)
             {
-                using (var cmd = engine.Db.CreateCommand())
+                engine.Execute("CREATE TEMP TABLE [inserted] AS SELECT * FROM " + table + " WHERE rowid > " + lastRow);
+                try
                 {
-                    cmd.CommandText = "SELECT last_insert_rowid()";
-                    identity = f.ScopeIdentity = cmd.ExecuteScalar();
+                    foreach (var trigger in triggers)
+                        ExecList(trigger.Body, new Frame { Sink = f.Sink, ProcName = trigger.Name, Depth = f.Depth + 1 });
+                }
+                finally
+                {
+                    engine.Execute("DROP TABLE temp.[inserted]");
                 }
             }
+            f.RowCount = n;
             if (!noCount)
                 f.Sink.RowsAffected(n);
+        }
+
+        object Scalar(string sql)
+        {
+            using (var cmd = engine.Db.CreateCommand())
+            {
+                cmd.CommandText = sql;
+                return cmd.ExecuteScalar();
+            }
         }
 
         // ---------------------------------------------------------------- procedures, dynamic SQL, functions

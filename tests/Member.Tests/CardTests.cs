@@ -398,20 +398,24 @@ namespace Member.Tests
         }
 
         [Fact]
-        public void ARefundWhoseIDIsTakenComesBackAsTheErrorTextAndChangesNothing()
+        public void RefundsInARowTakeFreeIDsAndARefundThatFailsComesBackAsTheErrorTextAndChangesNothing()
         {
             Login("1");
             Card("A2-RF1");
             Card("A2-RF2");
-            NextCardInMoneyID();
+            Card("A2-RF3");
+            int id = NextCardInMoneyID();
             Assert.Equal("成功", cards.Untread("A2-RF1", "一", 100m, 0m));
+            Assert.Equal("成功", cards.Untread("A2-RF2", "二", 100m, 0m));
+            Assert.Equal(new object[] { "A2-RF1", "A2-RF2" }, new[] { Scalar("select CardNo from CardInMoney where ID=" + id), Scalar("select CardNo from CardInMoney where ID=" + (id + 1)) });
 
-            string answer = cards.Untread("A2-RF2", "二", 100m, 0m);
+            Exec("update TableRunningNumber set RunningNumber=" + id + " where TableName='CardInMoney' and OID=1");
+            string answer = cards.Untread("A2-RF3", "三", 100m, 0m);
 
             Assert.Contains("duplicate key", answer);
-            Assert.False(cards.IsUntread("A2-RF2"));
-            Assert.Equal(100m, cards.GetBalanceMoney("A2-RF2"));
-            Assert.Empty(History("A2-RF2"));
+            Assert.False(cards.IsUntread("A2-RF3"));
+            Assert.Equal(100m, cards.GetBalanceMoney("A2-RF3"));
+            Assert.Empty(History("A2-RF3"));
         }
 
         [Fact]
