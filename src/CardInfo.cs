@@ -404,9 +404,9 @@ namespace Member.MemberDAL
         public int SetLoss_baobao(string CardNo, string why)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.AppendLine(@" DECLARE @BalanceGiven DECIMAL ");
-            strSql.AppendLine(@" DECLARE @BalanceIntegral DECIMAL ");
-            strSql.AppendLine(@" DECLARE @BalanceMoney DECIMAL ");
+            strSql.AppendLine(@" DECLARE @BalanceGiven DECIMAL(18,2) ");
+            strSql.AppendLine(@" DECLARE @BalanceIntegral DECIMAL(18,2) ");
+            strSql.AppendLine(@" DECLARE @BalanceMoney DECIMAL(18,2) ");
             strSql.AppendLine(@" DECLARE @Deposit DECIMAL ");
             strSql.AppendLine(@" SELECT @BalanceGiven=BalanceGiven,@BalanceIntegral=BalanceIntegral,@BalanceMoney=BalanceMoney FROM dbo.CardInfo WHERE CardNo='" + EscapeSql(CardNo) + "' ");
             strSql.AppendLine(@"  ");

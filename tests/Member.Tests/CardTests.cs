@@ -117,7 +117,7 @@ namespace Member.Tests
         {
             Login(connectionType);
             string card = "A2-LS" + connectionType, join = card + "J", other = card + "O";
-            Card(card, "BalanceGiven=5,BalanceIntegral=7");
+            Card(card, "BalanceGiven=5.5,BalanceIntegral=7");
             Card(other);
             Exec("insert into CardInfoJoin(MainCard,JoinCard) values('" + card + "','" + join + "')");
 
@@ -129,7 +129,7 @@ namespace Member.Tests
             Assert.Equal("主卡挂失:丢了,主卡挂失:又丢了", Scalar("select Remark from CardInfo where CardNo='" + card + "'"));
             DataRow reset = Sql("select * from CardRevisionHistoryOfResetCard where OldCardNo='" + card + "'").Rows[0];
             Assert.Equal(100m, reset["BalanceMoney"]);
-            Assert.Equal(5m, reset["BalanceGiven"]);
+            Assert.Equal(5.5m, reset["BalanceGiven"]);
             Assert.Equal(7m, reset["BalanceIntegral"]);
             cards.ReUesCard(card, true, "又找到了");
 
