@@ -164,7 +164,7 @@ namespace SqlServerStandIn
             columnCache.Clear();
         }
 
-        internal void CreateTable(CreateTableStatement ct, Session session)
+        internal void CreateTable(CreateTableStatement ct)
         {
             string name = ct.SchemaObjectName.BaseIdentifier.Value;
             if (ct.Definition == null)

@@ -93,7 +93,7 @@ namespace SqlServerStandIn
                 return Values.FormatDate(d.AddDays(Convert.ToDouble(b)));
             double x = Convert.ToDouble(a is string s1 ? Values.ConvertTo(s1, new SqlType(SqlKind.Float)) : a, CultureInfo.InvariantCulture);
             double y = Convert.ToDouble(b is string s2 ? Values.ConvertTo(s2, new SqlType(SqlKind.Float)) : b, CultureInfo.InvariantCulture);
-            if (a is long && (b is long || b is string && Convert.ToDouble(y) == Math.Floor(y)) || b is long && a is string && x == Math.Floor(x))
+            if (!(a is double) && !(b is double) && x == Math.Floor(x) && y == Math.Floor(y))
                 return (long)(x + y);
             return x + y;
         }

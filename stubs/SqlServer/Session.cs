@@ -103,25 +103,16 @@ namespace SqlServerStandIn
         {
             Run(() =>
             {
-                var frame = new Frame { Sink = sink };
+                var outputs = new List<Action>();
                 var args = parameters.Select(p => new Argument
                 {
                     Name = string.IsNullOrEmpty(p.Name) ? null : p.Name,
                     Value = Values.FromClr(p.Value),
                     IsOutput = p.IsOutput,
-                    SetOutput = p.IsOutput ? (v, t) => sink.ReturnValue(p.Name, t, Values.ToClr(v, t)) : (Action<object, SqlType>)null,
+                    SetOutput = p.IsOutput ? (v, t) => outputs.Add(() => sink.ReturnValue(p.Name, t, Values.ToClr(v, t))) : (Action<object, SqlType>)null,
                 }).ToList();
-                var outputs = new List<Action>();
-                foreach (var a in args)
-                {
-                    var set = a.SetOutput;
-                    if (set != null)
-                        a.SetOutput = (v, t) => outputs.Add(() => set(v, t));
-                }
-                int status = CallProcedure(procName, args, frame);
-                sink.ReturnStatus(status);
-                foreach (var o in outputs)
-                    o();
+                sink.ReturnStatus(CallProcedure(procName, args, new Frame { Sink = sink }));
+                outputs.ForEach(o => o());
             });
         }
 
@@ -327,7 +318,7 @@ namespace SqlServerStandIn
                     RunExecute(e, f);
                     return Flow.Next;
                 case CreateTableStatement ct:
-                    engine.CreateTable(ct, this);
+                    engine.CreateTable(ct);
                     return Flow.Next;
                 case CreateViewStatement cv:
                     engine.CreateView(cv, f.TypeOf);
@@ -674,6 +665,13 @@ namespace SqlServerStandIn
             return frame.Variables;
         }
 
+        static void SetOutputs(List<KeyValuePair<Argument, Variable>> outputs)
+        {
+            foreach (var o in outputs)
+                if (o.Key.SetOutput != null)
+                    o.Key.SetOutput(o.Value.Value, o.Value.Type);
+        }
+
         int CallProcedure(string name, List<Argument> args, Frame caller)
         {
             if (name.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
@@ -695,9 +693,7 @@ namespace SqlServerStandIn
             {
                 noCount = savedNoCount;
             }
-            foreach (var o in outputs)
-                if (o.Key.SetOutput != null)
-                    o.Key.SetOutput(o.Value.Value, o.Value.Type);
+            SetOutputs(outputs);
             return frame.ReturnValue == null ? 0 : (int)(long)Values.ConvertTo(frame.ReturnValue, new SqlType(SqlKind.Int));
         }
 
@@ -723,9 +719,7 @@ namespace SqlServerStandIn
             var outputs = new List<KeyValuePair<Argument, Variable>>();
             Bind("sp_executesql", parameters, args.Skip(skip).ToList(), frame, outputs);
             RunDynamic(sql, frame, frame.Variables);
-            foreach (var o in outputs)
-                if (o.Key.SetOutput != null)
-                    o.Key.SetOutput(o.Value.Value, o.Value.Type);
+            SetOutputs(outputs);
             return 0;
         }
 

@@ -69,13 +69,11 @@ namespace SqlServerStandIn
         readonly Dictionary<int, List<Entry>> rewrites = new Dictionary<int, List<Entry>>();
         readonly HashSet<TSqlFragment> active = new HashSet<TSqlFragment>();
         readonly Translation result = new Translation();
-        readonly TSqlFragment root;
         int unnamed;
 
         Translator(Engine engine, TSqlFragment root, Func<string, SqlType> variableType)
         {
             this.engine = engine;
-            this.root = root;
             this.variableType = variableType;
             tokens = root.ScriptTokenStream;
         }
