@@ -192,7 +192,8 @@ GO
 -- Join (secondary) cards of a main card.
 CREATE TABLE CardInfoJoin (
     JoinCard varchar(50) NOT NULL PRIMARY KEY,
-    MainCard varchar(50) NOT NULL,
+    -- a join card follows its main card to a new number (replenished or replaced card)
+    MainCard varchar(50) NOT NULL REFERENCES CardInfo(CardNo) ON UPDATE CASCADE,
     IsLoss bit NOT NULL DEFAULT (0)
 )
 GO

@@ -115,7 +115,7 @@ namespace Member.MemberDAL
             StringBuilder sql = new StringBuilder();
             sql.AppendLine("BEGIN TRANSACTION;");
             sql.AppendLine("BEGIN TRY");
-            sql.AppendLine("    Update CardInfo set Password='" + password + "',Password2='" + password2 + "' where  MemberID='" + cardNo + "'");
+            sql.AppendLine("    Update CardInfo set Password='" + password + "',Password2='" + password2 + "' where  CardNo='" + cardNo + "'");
             sql.AppendLine("");
             sql.AppendLine("    INSERT INTO SysLog(Infomation,OperateModule,OperateMan,OperateTime)");
             sql.AppendLine("    VALUES('修改密码,(会员卡号:" + cardNo + ")','会员资料','" + EscapeSql(Environment.MachineName) + ":" + EscapeSql(CommonFunction.UserID) + "',GetDate())");

@@ -37,6 +37,9 @@ BEGIN
         SELECT @OrganizationID = ISNULL(MAX(OrganizationID), 0) + 1 FROM Organization
     INSERT INTO Organization (OrganizationID, OrganizationName, OrganizationType, Address, City, Province, Country, ContactPerson, [Position], Phone, Fax, Email, PostalCode, Remark, IsHomeOffice, BeginTime, EndTime, Area)
     VALUES (@OrganizationID, @OrganizationName, @OrganizationType, @Address, @City, @Province, @Country, @ContactPerson, @Position, @Phone, @Fax, @Email, @PostalCode, @Remark, @IsHomeOffice, @BeginTime, @EndTime, @Area)
+    -- the new branch's CardInMoney running number, next to every ID taken
+    IF NOT EXISTS (SELECT 1 FROM TableRunningNumber WHERE TableName = 'CardInMoney' AND OID = @OrganizationID)
+        INSERT INTO TableRunningNumber (TableName, OID, RunningNumber) SELECT 'CardInMoney', @OrganizationID, ISNULL(MAX(ID), 0) + 1 FROM CardInMoney
     RETURN @OrganizationID
 END
 GO

@@ -19,6 +19,8 @@ namespace Member.Common
 
         internal static int ExecuteSql(string SQLString, string connectionString)
         {
+            if (string.IsNullOrWhiteSpace(SQLString))
+                return 0;
             using (SqlConnection connection = new SqlConnection(connectionString))
             using (SqlCommand cmd = new SqlCommand(SQLString, connection))
             {

@@ -37,6 +37,7 @@ namespace SqlServerStandIn
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             Db = new SqliteConnection("Data Source=:memory:");
             Db.Open();
+            Execute("PRAGMA foreign_keys = ON");
             Functions.Register(Db, this);
         }
 
@@ -196,6 +197,9 @@ namespace SqlServerStandIn
                         sb.Append(" NOT NULL");
                     else if (constraint is UniqueConstraintDefinition u)
                         sb.Append(u.IsPrimaryKey && identity == null ? " PRIMARY KEY" : " UNIQUE");
+                    else if (constraint is ForeignKeyConstraintDefinition fk)
+                        sb.Append(" REFERENCES " + Translator.Bracket(fk.ReferenceTableName.BaseIdentifier.Value) + "(" + Translator.Bracket(fk.ReferencedTableColumns[0].Value) + ")"
+                            + (fk.UpdateAction == DeleteUpdateAction.Cascade ? " ON UPDATE CASCADE" : ""));
                 }
                 if (c.DefaultConstraint != null)
                     sb.Append(" DEFAULT (").Append(Translate(c.DefaultConstraint.Expression, v => null).Sql).Append(')');

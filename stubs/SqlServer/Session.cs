@@ -223,6 +223,8 @@ namespace SqlServerStandIn
                 return new SqlErrorException("Violation of UNIQUE KEY constraint. Cannot insert duplicate key in object 'dbo." + rest.Split('.')[0] + "'.", 2627, 14);
             if (Starts(m, "NOT NULL constraint failed: ", out rest))
                 return new SqlErrorException("Cannot insert the value NULL into column '" + rest.Split('.').Last() + "', table 'Member.dbo." + rest.Split('.')[0] + "'; column does not allow nulls.", 515);
+            if (m.StartsWith("FOREIGN KEY constraint failed", StringComparison.Ordinal))
+                return new SqlErrorException("The statement conflicted with a FOREIGN KEY constraint.", 547);
             if (Starts(m, "no such table: ", out rest))
                 return new SqlErrorException("Invalid object name '" + rest + "'.", 208);
             if (Starts(m, "no such column: ", out rest))

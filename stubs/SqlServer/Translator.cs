@@ -340,13 +340,13 @@ namespace SqlServerStandIn
                     var cols = QueryColumns(sq.QueryExpression, scope);
                     return cols.Count > 0 ? cols.Values.First() : null;
                 case CoalesceExpression co:
-                    return co.Expressions.Select(x => InferType(x, scope)).FirstOrDefault(x => x != null);
+                    return Highest(co.Expressions.Select(x => InferType(x, scope)));
                 case NullIfExpression ni: return InferType(ni.FirstExpression, scope);
-                case IIfCall ii: return InferType(ii.ThenExpression, scope) ?? InferType(ii.ElseExpression, scope);
+                case IIfCall ii: return Highest(new[] { InferType(ii.ThenExpression, scope), InferType(ii.ElseExpression, scope) });
                 case SearchedCaseExpression sc:
-                    return sc.WhenClauses.Select(w => InferType(w.ThenExpression, scope)).FirstOrDefault(x => x != null) ?? InferType(sc.ElseExpression, scope);
+                    return Highest(sc.WhenClauses.Select(w => InferType(w.ThenExpression, scope)).Append(InferType(sc.ElseExpression, scope)));
                 case SimpleCaseExpression sc2:
-                    return sc2.WhenClauses.Select(w => InferType(w.ThenExpression, scope)).FirstOrDefault(x => x != null) ?? InferType(sc2.ElseExpression, scope);
+                    return Highest(sc2.WhenClauses.Select(w => InferType(w.ThenExpression, scope)).Append(InferType(sc2.ElseExpression, scope)));
                 case BinaryExpression b:
                     SqlType l = InferType(b.FirstExpression, scope), r = InferType(b.SecondExpression, scope);
                     if (b.BinaryExpressionType == BinaryExpressionType.Add && l != null && r != null && l.Kind == SqlKind.NVarChar && r.Kind == SqlKind.NVarChar)
@@ -389,6 +389,24 @@ namespace SqlServerStandIn
                 default:
                     return null;
             }
+        }
+
+        static readonly SqlKind[] precedence = { SqlKind.VarBinary, SqlKind.NVarChar, SqlKind.Bit, SqlKind.Int, SqlKind.BigInt, SqlKind.Decimal, SqlKind.Float, SqlKind.DateTime };
+
+        /// <summary>The type of CASE, COALESCE and IIF: that of highest precedence among the results; decimals keep the largest scale, strings the longest length.</summary>
+        static SqlType Highest(IEnumerable<SqlType> types)
+        {
+            SqlType best = null;
+            foreach (var t in types.Where(x => x != null))
+            {
+                if (best == null || Array.IndexOf(precedence, t.Kind) > Array.IndexOf(precedence, best.Kind))
+                    best = t;
+                else if (t.Kind == best.Kind && t.Kind == SqlKind.Decimal && t.Scale > best.Scale)
+                    best = new SqlType(SqlKind.Decimal, 0, 38, t.Scale);
+                else if (t.Kind == best.Kind && t.Kind == SqlKind.NVarChar && best.Length != -1 && (t.Length == -1 || t.Length > best.Length))
+                    best = t;
+            }
+            return best;
         }
 
         static string Decl(SqlType t)

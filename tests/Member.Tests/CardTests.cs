@@ -156,6 +156,7 @@ namespace Member.Tests
             Login("1");
             string card = "A2-RP";
             Card(card, "IsLoss=1");
+            Exec("insert into CardInfoJoin(MainCard,JoinCard) values('" + card + "','" + card + "J')");
 
             Assert.Equal(2, cards.SetToReplenishCard(card, card + "N"));
             Assert.False(cards.Exists(card));
@@ -163,6 +164,8 @@ namespace Member.Tests
 
             cards.SetToReplaceCard(card + "N", card + "M");
             Assert.Equal(100m, cards.GetBalanceMoney(card + "M"));
+            Assert.Equal(card + "M", cards.ExistsCard(card + "J"));
+            Assert.Equal(card + "M", cards.GetCardState(card + "J").Rows[0]["CardNo"]);
             Assert.Equal(new[] { "补卡" }, History(card + "N"));
             Assert.Equal(new[] { "转新卡号" }, History(card + "M"));
         }
@@ -249,15 +252,19 @@ namespace Member.Tests
             Assert.NotNull(Scalar("select ID from SysLog where Infomation='退还会员卡,卡号:" + card + ",原因:搬家'"));
         }
 
-        [Fact]
-        public void CardInfoMovesAMemberToAnotherGroup()
+        [Theory]
+        [InlineData("1")]
+        [InlineData("2")]
+        public void CardInfoMovesAMemberToAnotherGroup(string connectionType)
         {
-            Login("1");
-            Exec("insert into GroupAddMember(GroupID,MemberID) values(9101,9210)");
+            Login(connectionType);
+            string member = "922" + connectionType;
+            Exec("insert into GroupAddMember(GroupID,MemberID) values(9101," + member + ")");
 
-            cards.UpdateGroupMember("9210", "9101", "9102");
+            cards.UpdateGroupMember(member, "9101", "9102");
+            cards.UpdateGroupMember("", "9102", "9103");
 
-            Assert.Equal(new[] { 9102 }, Sql("select GroupID from GroupAddMember where MemberID=9210").Rows.Cast<DataRow>().Select(r => (int)r[0]));
+            Assert.Equal(new[] { 9102 }, Sql("select GroupID from GroupAddMember where MemberID=" + member).Rows.Cast<DataRow>().Select(r => (int)r[0]));
         }
 
         [Fact]
@@ -299,6 +306,7 @@ namespace Member.Tests
             Login(connectionType);
             var joins = new CardInfoJoin();
             string main = "A2-JN" + connectionType, join = main + "J";
+            Card(main);
 
             Assert.Equal("SUCCESS", joins.Add("insert into CardInfoJoin(MainCard,JoinCard) values('" + main + "','" + join + "') select 'SUCCESS'"));
             Assert.Equal("SUCCESS", joins.Update("update CardInfoJoin set IsLoss=1 where JoinCard='" + join + "' select 'SUCCESS'"));

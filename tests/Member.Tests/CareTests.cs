@@ -295,8 +295,10 @@ namespace Member.Tests
             Assert.Empty(dal.MemberInfoSel("A6_MemberSearch", "Member", 2, "查找").Rows);
             Assert.Equal(member, Assert.Single(dal.MemberInfoSel("A6_MemberWhere", "Member", "MemberID=" + member).Rows.Cast<DataRow>())["MemberID"]);
             Assert.Equal("old", dal.GetMenberPwd(card));
-            Assert.Equal(2, dal.UpdateMemberPwd("new", member.ToString(), "new2"));
+            Exec("insert into CardInfo(CardNo,MemberID,Password) values('" + card + "2'," + member + ",'old')");
+            Assert.Equal(2, dal.UpdateMemberPwd("new", card, "new2"));
             Assert.Equal("new", dal.GetMenberPwd(card));
+            Assert.Equal("old", dal.GetMenberPwd(card + "2"));
             Assert.Equal("new2", Scalar("select Password2 from CardInfo where CardNo='" + card + "'"));
             Assert.Equal("", dal.GetMenberPwd("A6-none"));
         }

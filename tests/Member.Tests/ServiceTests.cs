@@ -179,7 +179,7 @@ namespace Member.Tests
             string id = combos.AddCombo(new MemberModel.Combo { ComboName = "A5-套餐" + connectionType, PeriodOfValidity = 3, Unit = "月", Status = 0, Operator = "admin" });
             Assert.Equal("A5-套餐" + connectionType, Scalar("select ComboName from Combo where ID='" + id + "'"));
             Exec("insert into ComboService(ComboID,ItemCode,ItemType,ItemName,Times) values('" + id + "','A5-X','洗车','精洗',2)");
-            Exec("insert into CardTypeCombo(ComboID,CardTypeCode,Price,Integral) values('" + id + "',959,300,10)");
+            Exec("insert into CardTypeCombo(ComboID,CardTypeCode,Price,Integral) values('" + id + "',959,888.5,10)");
             Assert.DoesNotContain(id, combos.GetComboToSale().Tables[0].Rows.Cast<DataRow>().Select(r => (string)r["ComboID"]));
             Assert.Equal("SUCCESS", combos.UpdateCombo(new MemberModel.Combo { ID = id, ComboName = "A5-改" + connectionType, PeriodOfValidity = 6, Unit = "月", Status = 1 }));
 
@@ -189,9 +189,10 @@ namespace Member.Tests
             Assert.Equal("6月", combo["PeriodOfValidity"]);
             Assert.Equal(false, combo["Chk"]);
             Assert.Equal(2, all.Tables[1].Rows.Cast<DataRow>().Single(r => (string)r["ComboID"] == id)["Times"]);
-            Assert.Equal(300m, combos.GetComboToSale().Tables[0].Rows.Cast<DataRow>().Single(r => (string)r["ComboID"] == id)["Price"]);
+            Assert.Equal(888.5m, combos.GetComboToSale().Tables[0].Rows.Cast<DataRow>().Single(r => (string)r["ComboID"] == id)["Price"]);
             DataSet forType = combos.GetAllCardTypeComboes(959);
-            Assert.Equal(true, forType.Tables[0].Rows.Cast<DataRow>().Single(r => (string)r["ComboID"] == id)["Selected"]);
+            DataRow forCombo = forType.Tables[0].Rows.Cast<DataRow>().Single(r => (string)r["ComboID"] == id);
+            Assert.Equal(new object[] { true, 888.5m }, new[] { forCombo["Selected"], forCombo["Price"] });
             Assert.Equal(0m, Convert.ToDecimal(combos.GetAllCardTypeComboes(958).Tables[0].Rows.Cast<DataRow>().Single(r => (string)r["ComboID"] == id)["Price"]));
 
             Assert.Equal(2, combos.DelCombo(id));

@@ -20,11 +20,14 @@ namespace Member.Tests
             Login(connectionType);
             var branches = new Organization();
 
-            int id = branches.Add(new MemberModel.Organization { OrganizationName = "A7-分店" + connectionType, City = "杭州", IsHomeOffice = true, BeginTime = "08:00" });
-            Assert.True(id > 0);
+            int id = branches.Add(new MemberModel.Organization { OrganizationID = 9170 + int.Parse(connectionType), OrganizationName = "A7-分店" + connectionType, City = "杭州", IsHomeOffice = true, BeginTime = "08:00" });
+            Assert.Equal(9170 + int.Parse(connectionType), id);
             Assert.True(branches.Exists(id));
             Assert.Equal("中国", Scalar("select Country from Organization where OrganizationID=" + id));
             Assert.Equal(true, Scalar("select IsHomeOffice from Organization where OrganizationID=" + id));
+            CommonFunction.OrgID = id;
+            Exec("insert into CardInfo(CardNo,OID) values('A7-新店" + connectionType + "'," + id + ")");
+            Assert.Equal("成功", new CardInfo().Untread("A7-新店" + connectionType, "试用", 0, 0));
 
             MemberModel.Organization branch = branches.GetModel(id);
             Assert.Equal("杭州", branch.City);
