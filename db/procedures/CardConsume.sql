@@ -1,8 +1,8 @@
 -- Consumptions: the procedures that CardConsume.cs calls; Cashier.BuyCourse calls UP_CardConsume_ADD too.
--- A consumption takes from the card: the money part (paid by card, '卡付'), the gift parts and,
--- when paid with points (IsIntegral), the points; its undo gives them back.
+-- A consumption takes from the card the money part (paid by card, '卡付'), the gift parts and its lessons
+-- (NoduleNumber), and adds the points it earns (Integral, when IsIntegral) to the card's points; its undo turns these back.
 
--- Records a consumption and takes it from the card's balances; fails when the card cannot pay it.
+-- Records a consumption and books it on the card; fails when the card cannot pay its money, gift parts or lessons.
 -- Posting a pending consumption (@CardConsumeTemporaryID) marks it done (ApprovalState 1).
 CREATE PROCEDURE UP_CardConsume_ADD
     @CardNo nvarchar(50),
@@ -41,9 +41,9 @@ BEGIN
     SET @Given = @GivenPart + ISNULL(@IniGivenPart, 0)
     SET @Money = CASE WHEN @PayType = N'卡付' THEN @DiscountFee - @Given ELSE 0 END
     SET @Points = CASE WHEN @IsIntegral = 1 THEN @Integral ELSE 0 END
-    UPDATE CardInfo SET BalanceMoney = BalanceMoney - @Money, BalanceGiven = BalanceGiven - @Given,
-        BalanceIntegral = BalanceIntegral - @Points, TotalConsume = TotalConsume + @DiscountFee
-    WHERE CardNo = @CardNo AND BalanceMoney >= @Money AND BalanceGiven >= @Given AND BalanceIntegral >= @Points
+    UPDATE CardInfo SET BalanceMoney = BalanceMoney - @Money, BalanceGiven = BalanceGiven - @Given, BalanceIntegral = BalanceIntegral + @Points,
+        SumIntegral = SumIntegral + @Points, TotalConsume = TotalConsume + @DiscountFee, NoduleNumber = NoduleNumber - ISNULL(@NoduleNumber, 0)
+    WHERE CardNo = @CardNo AND BalanceMoney >= @Money AND BalanceGiven >= @Given AND ISNULL(NoduleNumber, 0) >= ISNULL(@NoduleNumber, 0)
     IF @@ROWCOUNT = 0
     BEGIN
         RAISERROR(N'会员卡不存在或余额不足', 16, 1)
@@ -89,7 +89,7 @@ AS
     SELECT * FROM CardConsume WHERE ID = @ID
 GO
 
--- Undoes consumption @ID: marks it undone, gives the card back what it took and records the
+-- Undoes consumption @ID: marks it undone, gives the card back what it took, takes back the points it earned and records the
 -- reversal under the new bill @BillNo with the reason; fails when there is nothing to undo.
 CREATE PROCEDURE UP_CardConsume_Undo
     @ID int,
@@ -97,10 +97,10 @@ CREATE PROCEDURE UP_CardConsume_Undo
     @Reason nvarchar(50)
 AS
 BEGIN
-    DECLARE @CardNo varchar(50), @Money decimal(18,2), @Given decimal(18,2), @Points decimal(18,2), @Fee decimal(18,2)
+    DECLARE @CardNo varchar(50), @Money decimal(18,2), @Given decimal(18,2), @Points decimal(18,2), @Fee decimal(18,2), @Lessons int
     SELECT @CardNo = CardNo, @Given = GivenPart + ISNULL(IniGivenPart, 0), @Fee = DiscountFee,
         @Money = CASE WHEN PayType = N'卡付' THEN DiscountFee - GivenPart - ISNULL(IniGivenPart, 0) ELSE 0 END,
-        @Points = CASE WHEN IsIntegral = 1 THEN Integral ELSE 0 END
+        @Points = CASE WHEN IsIntegral = 1 THEN Integral ELSE 0 END, @Lessons = ISNULL(NoduleNumber, 0)
     FROM CardConsume WHERE ID = @ID AND IsUndo = 0
     IF @CardNo IS NULL
     BEGIN
@@ -108,19 +108,19 @@ BEGIN
         RETURN
     END
     UPDATE CardConsume SET IsUndo = 1 WHERE ID = @ID
-    UPDATE CardInfo SET BalanceMoney = BalanceMoney + @Money, BalanceGiven = BalanceGiven + @Given,
-        BalanceIntegral = BalanceIntegral + @Points, TotalConsume = TotalConsume - @Fee
+    UPDATE CardInfo SET BalanceMoney = BalanceMoney + @Money, BalanceGiven = BalanceGiven + @Given, BalanceIntegral = BalanceIntegral - @Points,
+        SumIntegral = SumIntegral - @Points, TotalConsume = TotalConsume - @Fee, NoduleNumber = NoduleNumber + @Lessons
     WHERE CardNo = @CardNo
     INSERT INTO CardConsume (CardNo, BillNo, IsIntegral, Integral, SumFee, DiscountFee, Remark, Creator, OID, SaleMan, PayType, GivenPart, IsUndo,
-        ServiceType, CurrentCourse, BalanceMoney, BalanceIntegral, MaintenanceBillNo, SourceDB, CardTypeCode, DiscountPrice, IniGivenPart)
+        ServiceType, CurrentCourse, BalanceMoney, BalanceIntegral, MaintenanceBillNo, SourceDB, CardTypeCode, DiscountPrice, IniGivenPart, NoduleNumber)
     SELECT C.CardNo, @BillNo, C.IsIntegral, -C.Integral, -C.SumFee, -C.DiscountFee, @Reason, C.Creator, C.OID, C.SaleMan, C.PayType, -C.GivenPart, 1,
-        C.ServiceType, C.CurrentCourse, I.BalanceMoney, I.BalanceIntegral, C.MaintenanceBillNo, C.SourceDB, C.CardTypeCode, C.DiscountPrice, -C.IniGivenPart
+        C.ServiceType, C.CurrentCourse, I.BalanceMoney, I.BalanceIntegral, C.MaintenanceBillNo, C.SourceDB, C.CardTypeCode, C.DiscountPrice, -C.IniGivenPart, -C.NoduleNumber
     FROM CardConsume C INNER JOIN CardInfo I ON I.CardNo = C.CardNo WHERE C.ID = @ID
 END
 GO
 
--- Undoes part of bill @OldBillNo of card @CardNo as bill @BillNo: gives the card back the stated money,
--- gift parts and points, records the reversal, and answers SUCCESS or why not.
+-- Undoes part of bill @OldBillNo of card @CardNo as bill @BillNo: gives the card back the stated money and
+-- gift parts, takes back the stated points, records the reversal, and answers SUCCESS or why not.
 CREATE PROCEDURE USP_CardConsume_PartUndo
     @OldBillNo varchar(50),
     @BillNo varchar(50),
@@ -144,7 +144,7 @@ BEGIN
         RETURN
     END
     UPDATE CardInfo SET BalanceMoney = BalanceMoney + @Money, BalanceGiven = BalanceGiven + @IniGiven + @InMoneyGiven + @ConsumeGiven,
-        BalanceIntegral = BalanceIntegral + @Integral, TotalConsume = TotalConsume - (@Cash + @Money + @IniGiven + @InMoneyGiven + @ConsumeGiven)
+        BalanceIntegral = BalanceIntegral - @Integral, SumIntegral = SumIntegral - @Integral, TotalConsume = TotalConsume - (@Cash + @Money + @IniGiven + @InMoneyGiven + @ConsumeGiven)
     WHERE CardNo = @CardNo
     INSERT INTO CardConsume (CardNo, BillNo, IsIntegral, Integral, SumFee, DiscountFee, Remark, Creator, OID, SaleMan, PayType, GivenPart, IsUndo,
         ServiceType, CurrentCourse, BalanceMoney, BalanceIntegral, MaintenanceBillNo, SourceDB, CardTypeCode, DiscountPrice, IniGivenPart)
@@ -184,7 +184,7 @@ BEGIN
         RETURN
     END
     SELECT @CardTypeCode = CardTypeCode, @BalanceMoney = BalanceMoney - @DiscountFee + ISNULL(@IniGivenPart, 0),
-        @BalanceIntegral = BalanceIntegral - CASE WHEN @IsIntegral = 1 THEN @Integral ELSE 0 END
+        @BalanceIntegral = BalanceIntegral + CASE WHEN @IsIntegral = 1 THEN @Integral ELSE 0 END
     FROM CardInfo WHERE CardNo = @CARDID
     EXEC UP_CardConsume_ADD @CARDID, @Bill, @IsIntegral, @Integral, @SumFee, @DiscountFee, @Remark, @Creator, @OID, @SA, N'卡付', 0, 0,
         @ServiceType, @CurrentCourse, @BalanceMoney, @BalanceIntegral, @TRAININGID, NULL, @CardTypeCode, @DiscountPrice, NULL, @ID, @IniGivenPart

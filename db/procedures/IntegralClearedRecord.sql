@@ -1,7 +1,8 @@
 -- Point clearing: the procedures that IntegralClearedRecord.cs calls (Status 1 prepared, 2 cleared, 3 rolled back).
 
--- Clears every card's points down to those it was given by adjustments after @EndIntegralDate, backing up
--- each cleared card's balance and cleared points; answers SUCCESS, or why not when the run was done before.
+-- Clears every card's points down to those it earned after @EndIntegralDate (its starting points when opened after it,
+-- the points of later consumptions and later adjustments), backing up each cleared card's balance and cleared points;
+-- answers SUCCESS, or why not when the run was done before.
 CREATE PROCEDURE USP_IntegralClearedRecord_Add
     @IntegralClearedRecordID varchar(50),
     @EndIntegralDate datetime,
@@ -21,8 +22,10 @@ BEGIN
         INSERT INTO IntegralClearedRecord (ID, EndIntegralDate, [Status], Operator, Computer)
         VALUES (@IntegralClearedRecordID, @EndIntegralDate, 2, @Operator, @Computer)
     INSERT INTO IntegralClearedBackup (IntegralClearedRecordID, CardNo, BalanceIntegral, ClearedIntegral)
-    SELECT @IntegralClearedRecordID, CardNo, BalanceIntegral, BalanceIntegral - ISNULL((SELECT SUM(A.Integral) FROM CardIntegralAdjust A
-        WHERE A.CardNo = CardInfo.CardNo AND A.Integral > 0 AND A.CreateDate > @EndIntegralDate), 0)
+    SELECT @IntegralClearedRecordID, CardNo, BalanceIntegral, BalanceIntegral - CASE WHEN CreateDate > @EndIntegralDate THEN IniIntegral ELSE 0 END
+        - ISNULL((SELECT SUM(A.Integral) FROM CardIntegralAdjust A WHERE A.CardNo = CardInfo.CardNo AND A.Integral > 0 AND A.CreateDate > @EndIntegralDate), 0)
+        - ISNULL((SELECT SUM(C.Integral) FROM CardConsume C WHERE C.CardNo = CardInfo.CardNo AND C.IsIntegral = 1 AND C.IsUndo = 0 AND C.Integral > 0
+            AND C.CreateDate > @EndIntegralDate), 0)
     FROM CardInfo WHERE BalanceIntegral > 0
     DELETE FROM IntegralClearedBackup WHERE IntegralClearedRecordID = @IntegralClearedRecordID AND ClearedIntegral <= 0
     UPDATE CardInfo SET BalanceIntegral = CardInfo.BalanceIntegral - B.ClearedIntegral

@@ -18,7 +18,8 @@ namespace Member.Tests
         public void AConsumptionIsRecordedAndTakenFromTheCard(string connectionType)
         {
             Login(connectionType);
-            string card = NewCard("A4-ADD-" + connectionType, 100, 20, 50);
+            string card = NewCard("A4-ADD-" + connectionType, 100, 20, 0);
+            Exec("update CardInfo set NoduleNumber=10 where CardNo='" + card + "'");
             var consume = new CardConsume();
 
             string billNo = consume.GetMaxBillNo();
@@ -28,15 +29,17 @@ namespace Member.Tests
             model.Integral = 10;
             model.GivenPart = 5;
             model.IniGivenPart = 5;
+            model.NoduleNumber = 2;
             Assert.Equal(1, consume.Add(model));
 
-            Assert.Equal("40.00|10.00|40.00", Balances(card));
+            Assert.Equal("40.00|10.00|10.00", Balances(card));
+            Assert.Equal("10.00|8", Scalar("select cast(SumIntegral as varchar(20))+'|'+cast(NoduleNumber as varchar(20)) from CardInfo where CardNo='" + card + "'"));
             Assert.Equal("S1", Scalar("select SaleMan from CardConsume where BillNo='" + billNo + "'"));
 
             model.BillNo = billNo + "T";
             Assert.Equal(1, consume.AddTemporary(model));
             Assert.Equal("S1", Scalar("select SA from CardConsumeTemporary where BillNo='" + billNo + "T' and ApprovalState=0"));
-            Assert.Equal("40.00|10.00|40.00", Balances(card));
+            Assert.Equal("40.00|10.00|10.00", Balances(card));
         }
 
         [Fact]
@@ -56,24 +59,34 @@ namespace Member.Tests
         {
             Login("1");
             string card = NewCard("A4-UNDO", 100, 0, 0);
+            Exec("update CardInfo set NoduleNumber=5 where CardNo='" + card + "'");
             var consume = new CardConsume();
-            consume.Add(Consumption(card, "A4-U1", 30));
-            consume.Add(Consumption(card, "A4-U2", 40));
+            var first = Consumption(card, "A4-U1", 30);
+            first.IsIntegral = true;
+            first.Integral = 6;
+            first.NoduleNumber = 1;
+            consume.Add(first);
+            first.BillNo = "A4-U2";
+            first.SumFee = first.DiscountFee = 40;
+            first.Integral = 8;
+            first.NoduleNumber = null;
+            consume.Add(first);
             int id = Convert.ToInt32(Scalar("select ID from CardConsume where BillNo='A4-U1'"));
 
             string undoBill = consume.Delete(id, "客户退单");
 
             Assert.StartsWith("1", undoBill);
-            Assert.Equal("60.00|0.00|0.00", Balances(card));
+            Assert.Equal("60.00|0.00|8.00", Balances(card));
+            Assert.Equal(5, Scalar("select NoduleNumber from CardInfo where CardNo='" + card + "'"));
             Assert.Equal(true, Scalar("select IsUndo from CardConsume where ID=" + id));
             DataRow reversal = Sql("select DiscountFee,Remark,IsUndo from CardConsume where BillNo='" + undoBill + "'").Rows[0];
             Assert.Equal(-30m, reversal["DiscountFee"]);
             Assert.Equal("客户退单", reversal["Remark"]);
 
-            DataTable status = consume.CardConsumePartUndo("A4-U2", "A4-U3", 0, 10, 0, 10, 0, 0, 0, "退一项", card);
+            DataTable status = consume.CardConsumePartUndo("A4-U2", "A4-U3", 3, 10, 0, 10, 0, 0, 0, "退一项", card);
 
             Assert.Equal("SUCCESS", status.Rows[0][0]);
-            Assert.Equal("70.00|0.00|0.00", Balances(card));
+            Assert.Equal("70.00|0.00|5.00", Balances(card));
             Assert.Equal(-10m, Scalar("select DiscountFee from CardConsume where BillNo='A4-U3'"));
         }
 
@@ -250,21 +263,27 @@ namespace Member.Tests
         public void PointsAreClearedToADateAndRolledBack(string connectionType)
         {
             Login(connectionType);
-            string card = NewCard("A4-CLR-" + connectionType, 0, 0, 70), run = "A4-RUN-" + connectionType;
+            string card = NewCard("A4-CLR-" + connectionType, 0, 0, 70), opened = NewCard("A4-CLN-" + connectionType, 0, 0, 100), run = "A4-RUN-" + connectionType;
+            Exec("update CardInfo set CreateDate='2020-01-01' where CardNo='" + card + "'; update CardInfo set IniIntegral=100 where CardNo='" + opened + "'");
             new CardIntegralAdjust().Add(new MemberModel.CardIntegralAdjust { CardNo = card, Integral = 30, CreateDate = DateTime.Today.AddDays(2), OID = 1 });
+            var earning = Consumption(card, "A4-CLR-B" + connectionType, 0);
+            earning.IsIntegral = true;
+            earning.Integral = 7;
+            new CardConsume().Add(earning);
             var clearing = new IntegralClearedRecord();
 
-            Assert.Equal("SUCCESS", clearing.IntegralCleared(run, DateTime.Today.AddDays(1)));
+            Assert.Equal("SUCCESS", clearing.IntegralCleared(run, DateTime.Today.AddDays(-1)));
 
-            Assert.Equal("0.00|0.00|30.00", Balances(card));
+            Assert.Equal("0.00|0.00|37.00", Balances(card));
+            Assert.Equal("0.00|0.00|100.00", Balances(opened));
             DataRow backup = clearing.GetIntegralClearedBackupList(run).Rows.Cast<DataRow>().Single(r => (string)r["CardNo"] == card);
-            Assert.Equal("100.00|70.00|30.00", backup["BalanceIntegral"] + "|" + backup["ClearedIntegral"] + "|" + backup["Integral"]);
+            Assert.Equal("107.00|70.00|37.00", backup["BalanceIntegral"] + "|" + backup["ClearedIntegral"] + "|" + backup["Integral"]);
             Assert.Equal("积分清零操作", StatusName(clearing, run));
             Assert.NotEqual("SUCCESS", clearing.IntegralCleared(run, DateTime.Today));
 
             Assert.Equal("SUCCESS", clearing.IntegralClearedRollback(run));
 
-            Assert.Equal("0.00|0.00|100.00", Balances(card));
+            Assert.Equal("0.00|0.00|107.00", Balances(card));
             Assert.Equal("回滚", StatusName(clearing, run));
             Assert.NotEqual("SUCCESS", clearing.IntegralClearedRollback(run));
         }
@@ -344,9 +363,8 @@ namespace Member.Tests
             tooMuch.PayType = "现金";
             tooMuch.GivenPart = 10;
             Assert.Throws<SqlException>(() => consume.Add(tooMuch));
-            tooMuch.IsIntegral = true;
             tooMuch.GivenPart = 0;
-            tooMuch.Integral = 1;
+            tooMuch.NoduleNumber = 1;
             Assert.Throws<SqlException>(() => consume.Add(tooMuch));
             Assert.Equal("50.00|5.00|0.00", Balances(card));
             Assert.Equal(0, Scalar("select count(*) from CardConsume where CardNo='" + card + "'"));
