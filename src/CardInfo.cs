@@ -407,8 +407,8 @@ namespace Member.MemberDAL
             strSql.AppendLine(@" DECLARE @BalanceGiven DECIMAL(18,2) ");
             strSql.AppendLine(@" DECLARE @BalanceIntegral DECIMAL(18,2) ");
             strSql.AppendLine(@" DECLARE @BalanceMoney DECIMAL(18,2) ");
-            strSql.AppendLine(@" DECLARE @Deposit DECIMAL ");
-            strSql.AppendLine(@" SELECT @BalanceGiven=BalanceGiven,@BalanceIntegral=BalanceIntegral,@BalanceMoney=BalanceMoney FROM dbo.CardInfo WHERE CardNo='" + EscapeSql(CardNo) + "' ");
+            strSql.AppendLine(@" DECLARE @Deposit DECIMAL(18,2) ");
+            strSql.AppendLine(@" SELECT @BalanceGiven=BalanceGiven,@BalanceIntegral=BalanceIntegral,@BalanceMoney=BalanceMoney,@Deposit=Deposit FROM dbo.CardInfo WHERE CardNo='" + EscapeSql(CardNo) + "' ");
             strSql.AppendLine(@"  ");
             strSql.AppendLine(@"  ");
             strSql.AppendLine("Update CardInfo set IsLoss=1,Remark=Remark+(case when len(Remark)=0 then '' else ',' end)+'主卡挂失:'+'" + EscapeSql(why) + "' where CardNo='" + EscapeSql(CardNo) + "'");

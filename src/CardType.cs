@@ -177,7 +177,7 @@ namespace Member.MemberDAL
         public void UpdateDiscountYearFee(string cardType, int discountYearFee, decimal yearFee)
         {
 
-            string strSql = "update CardInfo set DiscountByYearFee=" + discountYearFee.ToString().Trim() + ",YearFee=" + yearFee.ToString().Trim() + " where CardTypeCode=" + int.Parse(cardType) + "";
+            string strSql = "update CardInfo set DiscountByYearFee=" + discountYearFee.ToString().Trim() + ",YearFee=" + yearFee.ToString(CultureInfo.InvariantCulture) + " where CardTypeCode=" + int.Parse(cardType) + "";
             if (CommonFunction.DataBaseConnectionType == "2")
                 DbHelper3.ExecuteNonQuery(strSql);
             else DbHelper.ExecuteSql(strSql);

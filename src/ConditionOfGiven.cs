@@ -194,7 +194,7 @@ namespace Member.MemberDAL
             strSql.Append(SqlString);
             if (CommonFunction.DataBaseConnectionType == "2")
                 return DbHelper3.ExecuteScalar(strSql.ToString());
-            else return DbHelper.ExecuteScalar(strSql.ToString()).ToString();
+            else return DbHelper.ExecuteScalar(strSql.ToString())?.ToString();
         }
 	}
 }

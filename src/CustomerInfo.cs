@@ -32,7 +32,7 @@ namespace Member.MemberDAL
 
         public int GetMaxMemberID()
         {
-            string sql = "Select Max(MemberID) as MaxID from Member";
+            string sql = "Select IsNull(Max(MemberID),0) as MaxID from Member";
 
             if(CommonFunction.DataBaseConnectionType == "2")
                 return int.Parse(DbHelper3.ExecuteScalar(sql));
@@ -1139,8 +1139,8 @@ namespace Member.MemberDAL
             oleConn.Open();
             OleDbDataAdapter cmd = new OleDbDataAdapter(strCom, oleConn);
             DataTable dt = new DataTable();
-            cmd.Fill(dt);
-            oleConn.Close();
+            try { cmd.Fill(dt); }
+            finally { oleConn.Close(); }
             return dt;
         }
 

@@ -109,7 +109,7 @@ namespace Member.MemberDAL
                     DbHelper.RunProcedure("UP_EmployeeInfo_ADD", parameters, out iRowsAffected);
                 }
                 #region 记录日志
-                Common.CommonFunction.WriteLog("新增员工资料,员工姓名:" + model.EmployeeName + ",性别:" + model.Sex + ",电话:" + model.Mobile + ",部门:" + model.Department + ",Email:" + model.Email + ",手机号码:" + model.Mobile + ",工作状态:" + model.WorkStateString + ",备注:" + model.Remark, "客户管理");
+                Common.CommonFunction.WriteLog("新增员工资料,员工姓名:" + model.EmployeeName + ",性别:" + model.Sex + ",电话:" + model.Phone + ",部门:" + model.Department + ",Email:" + model.Email + ",手机号码:" + model.Mobile + ",工作状态:" + model.WorkStateString + ",备注:" + model.Remark, "客户管理");
                 #endregion
                 return true;
             }
@@ -163,7 +163,7 @@ namespace Member.MemberDAL
                     DbHelper.RunProcedure("UP_EmployeeInfo_ADD", parameters, out iRowsAffected);
                 }
                 #region 记录日志
-                Common.CommonFunction.WriteLog("新增员工资料,员工姓名:" + model.EmployeeName + ",性别:" + model.Sex + ",电话:" + model.Mobile + ",部门:" + model.Department + ",Email:" + model.Email + ",手机号码:" + model.Mobile + ",工作状态:" + model.WorkStateString + ",备注:" + model.Remark, "客户管理");
+                Common.CommonFunction.WriteLog("新增员工资料,员工姓名:" + model.EmployeeName + ",性别:" + model.Sex + ",电话:" + model.Phone + ",部门:" + model.Department + ",Email:" + model.Email + ",手机号码:" + model.Mobile + ",工作状态:" + model.WorkStateString + ",备注:" + model.Remark, "客户管理");
                 #endregion
                 return true;
             }
@@ -214,7 +214,7 @@ namespace Member.MemberDAL
                 DbHelper.RunProcedure("UP_EmployeeInfo_Update", parameters, out iRowsAffected);
             }
             #region 记录日志
-            Common.CommonFunction.WriteLog("新增员工资料,员工姓名:" + model.EmployeeName + ",性别:" + model.Sex + ",电话:" + model.Mobile + ",部门:" + model.Department + ",Email:" + model.Email + ",手机号码:" + model.Mobile + ",工作状态:" + model.WorkStateString + ",备注:" + model.Remark, "客户管理");
+            Common.CommonFunction.WriteLog("新增员工资料,员工姓名:" + model.EmployeeName + ",性别:" + model.Sex + ",电话:" + model.Phone + ",部门:" + model.Department + ",Email:" + model.Email + ",手机号码:" + model.Mobile + ",工作状态:" + model.WorkStateString + ",备注:" + model.Remark, "客户管理");
             #endregion
         }
         #endregion

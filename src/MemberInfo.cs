@@ -123,6 +123,8 @@ namespace Member.MemberDAL
             sql.AppendLine("END TRY");
             sql.AppendLine("BEGIN CATCH");
             sql.AppendLine("    SELECT ERROR_MESSAGE()");
+            sql.AppendLine("    ROLLBACK;");
+            sql.AppendLine("    THROW;");
             sql.AppendLine("END CATCH");
             if (CommonFunction.DataBaseConnectionType == "2")
             {

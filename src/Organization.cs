@@ -207,6 +207,9 @@ namespace Member.MemberDAL
                 model.Email = ds.Tables[0].Rows[0]["Email"].ToString();
                 model.PostalCode = ds.Tables[0].Rows[0]["PostalCode"].ToString();
                 model.Remark = ds.Tables[0].Rows[0]["Remark"].ToString();
+                model.IsHomeOffice = ds.Tables[0].Rows[0]["IsHomeOffice"].ToString() == "True";
+                model.BeginTime = ds.Tables[0].Rows[0]["BeginTime"].ToString();
+                model.EndTime = ds.Tables[0].Rows[0]["EndTime"].ToString();
                 return model;
             }
             else

@@ -356,7 +356,7 @@ namespace Member.MemberDAL
                 + ")>0)");
             sbSql.AppendLine(@"begin");
             sbSql.AppendLine(@"  execute InsertRemindedRecord '" + EscapeSql(model) + "','" + EscapeSql(memberID)
-                + "','" + EscapeSql(CommonFunction.UserName) + "',1,'" + EscapeSql(actualDate) + "',1,0,'" + DateTime.Today + @"',null,1");
+                + "','" + EscapeSql(CommonFunction.UserName) + "','" + EscapeSql(isAutomatic) + "','" + EscapeSql(actualDate) + "',1,0,'" + DateTime.Today + @"',null,1");
             sbSql.AppendLine(@"end");
             if (CommonFunction.DataBaseConnectionType == "2")
                 return DbHelper3.ExecuteNonQuery(sbSql.ToString());
@@ -398,7 +398,8 @@ namespace Member.MemberDAL
             sbSql.AppendLine(@"COMMIT;");
             sbSql.AppendLine(@"END TRY");
             sbSql.AppendLine(@"BEGIN CATCH");
-            sbSql.AppendLine(@"    ROLLBACK");
+            sbSql.AppendLine(@"    ROLLBACK;");
+            sbSql.AppendLine(@"    THROW;");
             sbSql.AppendLine(@"END CATCH");
             if (CommonFunction.DataBaseConnectionType == "2")
                 return DbHelper3.ExecuteNonQuery(sbSql.ToString());

@@ -358,6 +358,8 @@ namespace Member.MemberDAL
             {
                 if (strWhere.Trim() != string.Empty)
                     strSql.AppendLine(" where " + (CommonFunction.CompanyNature=="培训业"?"[分店编号]":"分公司编号") +"=" + CommonFunction.OrgID.ToString()  + " and " + strWhere);
+                else
+                    strSql.AppendLine(" where " + (CommonFunction.CompanyNature=="培训业"?"[分店编号]":"分公司编号") +"=" + CommonFunction.OrgID.ToString());
             }
 
             DataSet ds = new DataSet();

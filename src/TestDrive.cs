@@ -96,8 +96,8 @@ namespace Member.MemberDAL
             parameters[1].Value = model.CardNo;
             parameters[2].Value = model.State;
             parameters[3].Value = CommonFunction.UserID;
-            parameters[4].Value = Convert.ToDateTime(model.BeginDate);
-            parameters[5].Value = Convert.ToDateTime(model.EndDate);
+            parameters[4].Value = string.IsNullOrEmpty(model.BeginDate) ? (object)DBNull.Value : Convert.ToDateTime(model.BeginDate);
+            parameters[5].Value = string.IsNullOrEmpty(model.EndDate) ? (object)DBNull.Value : Convert.ToDateTime(model.EndDate);
             parameters[6].Value = model.OldTDCardNo;
             parameters[7].Value = System.Environment.MachineName;
 

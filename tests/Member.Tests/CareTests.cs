@@ -127,6 +127,9 @@ namespace Member.Tests
             Assert.Equal(new DateTime(2031, 4, 5), member["CarInsureOverdue"]);
             Assert.Equal(new DateTime(2031, 6, 7), member["AnnualDate"]);
             Assert.Equal("admin", Scalar("select Creator from MaintenanceRecord where MemberID=" + id));
+
+            Assert.Throws<System.Data.SqlClient.SqlException>(() => remind.AlterNextMaintenanceDate(id.ToString(), new DateTime(2032, 1, 1), 20000m, "2031-02-03", "两万", null, null, null, null));
+            Assert.Equal(15000m, Scalar("select NextMaintenance from Member where MemberID=" + id));
         }
 
         [Fact]

@@ -401,6 +401,7 @@ namespace Member.Tests
             Assert.Equal(plan, conditions.CheckSqlString("select ProposalID from ConditionOfGiven where ID=" + condition.ID));
             Assert.Equal("充值金额", conditions.ConditionType("select ConditionType from ConditionOfGiven where ProposalID=" + plan).Rows[0][0]);
             Assert.Equal("InMoney>='1000'", conditions.Invocation("select ConditionalSentence from ConditionOfGiven where ID=" + condition.ID));
+            Assert.Null(conditions.Invocation("select ConditionalSentence from ConditionOfGiven where ID=-1"));
 
             Assert.Equal(1, conditions.Delete(condition.ID));
             Assert.Null(conditions.GetModel(condition.ID));

@@ -108,6 +108,7 @@ namespace Member.Tests
             var items = new ServiceItem();
 
             Assert.Equal(new[] { "A5-P1" }, Codes(items.GetList("ItemCode like 'A5-P%'"), "A5-P"));
+            Assert.Equal(new[] { "A5-P1" }, Codes(items.GetList(""), "A5-P"));
             Assert.Equal(new[] { "A5-P1" }, Codes(items.GetList_baobao(" and ItemCode like 'A5-P%'"), "A5-P"));
             CommonFunction.CompanyNature = "培训业";
             Assert.Equal(new[] { "A5-P1" }, Codes(items.GetList("ItemCode like 'A5-P%'"), "A5-P"));

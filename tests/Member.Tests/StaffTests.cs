@@ -33,7 +33,8 @@ namespace Member.Tests
             Assert.Equal("杭州", branch.City);
             branch.Phone = "0571-1";
             branches.Update(branch);
-            Assert.Equal("0571-1", branches.GetModel(id).Phone);
+            MemberModel.Organization changed = branches.GetModel(id);
+            Assert.Equal(("0571-1", true, "08:00"), (changed.Phone, changed.IsHomeOffice, changed.BeginTime));
             Assert.Equal("A7-分店" + connectionType, branches.GetList("select OrganizationName from Organization where OrganizationID=" + id).Tables[0].Rows[0][0]);
 
             branches.Delete(id);
@@ -158,9 +159,11 @@ namespace Member.Tests
 
             testDrive.OldTDCardNo = testDrive.CardNo;
             testDrive.CardNo = card + "E";
-            testDrive.EndDate = "2024-03-31";
+            testDrive.BeginDate = "2024-03-02";
             Assert.Equal("修改成功", testDrives.Update(testDrive));
             Assert.False(testDrives.Exists(card + "D"));
+            MemberModel.TestDrive changed = testDrives.GetModel(card + "E");
+            Assert.Equal((new DateTime(2024, 3, 2), null), (DateTime.Parse(changed.BeginDate), changed.EndDate));
             DataRow listed = testDrives.GetList("ci.CardNo='" + card + "'").Tables[0].Rows[0];
             Assert.Equal(card + "E", listed["TestDriveCardNo"]);
             Assert.Equal("王五", listed["MemberName"]);
