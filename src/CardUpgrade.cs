@@ -5,15 +5,14 @@ namespace Member.MemberDAL
     using System;
     using System.Data;
     using System.Data.SqlClient;
-    using System.Runtime.CompilerServices;
     using System.Text;
 
     public class CardUpgrade
     {
         public int Add(MemberModel.CardUpgrade model)
         {
-            int num = 0;
-            SqlParameter[] commandParameters = new SqlParameter[] { new SqlParameter("@ID", SqlDbType.Int, 4), new SqlParameter("@CardNo", SqlDbType.Char, 0x10), new SqlParameter("@OldLevel", SqlDbType.VarChar, 50), new SqlParameter("@NewLevel", SqlDbType.VarChar, 50), new SqlParameter("@UpgradeType", SqlDbType.VarChar, 50), new SqlParameter("@IsUpgrade", SqlDbType.Bit, 1), new SqlParameter("@Reason", SqlDbType.VarChar, 50), new SqlParameter("@Remark", SqlDbType.VarChar, 50), new SqlParameter("@CreateDate", SqlDbType.SmallDateTime), new SqlParameter("@Creator", SqlDbType.VarChar, 50), new SqlParameter("@OID", SqlDbType.Int), new SqlParameter("@AssociatedID", SqlDbType.VarChar, 50) };
+            int rowsAffected = 0;
+            SqlParameter[] commandParameters = new SqlParameter[] { new SqlParameter("@ID", SqlDbType.Int, 4), new SqlParameter("@CardNo", SqlDbType.Char, 16), new SqlParameter("@OldLevel", SqlDbType.VarChar, 50), new SqlParameter("@NewLevel", SqlDbType.VarChar, 50), new SqlParameter("@UpgradeType", SqlDbType.VarChar, 50), new SqlParameter("@IsUpgrade", SqlDbType.Bit, 1), new SqlParameter("@Reason", SqlDbType.VarChar, 50), new SqlParameter("@Remark", SqlDbType.VarChar, 50), new SqlParameter("@CreateDate", SqlDbType.SmallDateTime), new SqlParameter("@Creator", SqlDbType.VarChar, 50), new SqlParameter("@OID", SqlDbType.Int), new SqlParameter("@AssociatedID", SqlDbType.VarChar, 50) };
             commandParameters[0].Value = model.ID;
             commandParameters[1].Value = model.CardNo;
             commandParameters[2].Value = model.OldLevel;
@@ -32,7 +31,7 @@ namespace Member.MemberDAL
             }
             else
             {
-                model.ID = DbHelper.RunProcedure("UP_CardUpgrade_ADD", commandParameters, out num);
+                model.ID = DbHelper.RunProcedure("UP_CardUpgrade_ADD", commandParameters, out rowsAffected);
             }
             CommonFunction.WriteLog("新增卡级别调整,会员卡号:" + model.CardNo + ",原来级别:" + model.OldLevel + ",现在级别:" + model.NewLevel + ",升降级:" + (model.IsUpgrade ? "升" : "降") + ",原因:" + model.Reason, "会员卡管理");
             return model.ID;
@@ -40,8 +39,8 @@ namespace Member.MemberDAL
 
         public void Update(MemberModel.CardUpgrade model)
         {
-            int num = 0;
-            SqlParameter[] commandParameters = new SqlParameter[] { new SqlParameter("@ID", SqlDbType.Int, 4), new SqlParameter("@CardNo", SqlDbType.Char, 0x10), new SqlParameter("@OldLevel", SqlDbType.VarChar, 50), new SqlParameter("@NewLevel", SqlDbType.VarChar, 50), new SqlParameter("@UpgradeType", SqlDbType.VarChar, 50), new SqlParameter("@IsUpgrade", SqlDbType.Bit, 1), new SqlParameter("@Reason", SqlDbType.VarChar, 50), new SqlParameter("@Remark", SqlDbType.VarChar, 50), new SqlParameter("@CreateDate", SqlDbType.SmallDateTime), new SqlParameter("@Creator", SqlDbType.VarChar, 50) };
+            int rowsAffected = 0;
+            SqlParameter[] commandParameters = new SqlParameter[] { new SqlParameter("@ID", SqlDbType.Int, 4), new SqlParameter("@CardNo", SqlDbType.Char, 16), new SqlParameter("@OldLevel", SqlDbType.VarChar, 50), new SqlParameter("@NewLevel", SqlDbType.VarChar, 50), new SqlParameter("@UpgradeType", SqlDbType.VarChar, 50), new SqlParameter("@IsUpgrade", SqlDbType.Bit, 1), new SqlParameter("@Reason", SqlDbType.VarChar, 50), new SqlParameter("@Remark", SqlDbType.VarChar, 50), new SqlParameter("@CreateDate", SqlDbType.SmallDateTime), new SqlParameter("@Creator", SqlDbType.VarChar, 50) };
             commandParameters[0].Value = model.ID;
             commandParameters[1].Value = model.CardNo;
             commandParameters[2].Value = model.OldLevel;
@@ -58,13 +57,13 @@ namespace Member.MemberDAL
             }
             else
             {
-                DbHelper.RunProcedure("UP_CardUpgrade_Update", commandParameters, out num);
+                DbHelper.RunProcedure("UP_CardUpgrade_Update", commandParameters, out rowsAffected);
             }
         }
 
         public void Delete(int ID)
         {
-            int num = 0;
+            int rowsAffected = 0;
             SqlParameter[] commandParameters = new SqlParameter[] { new SqlParameter("@ID", SqlDbType.Int, 4) };
             commandParameters[0].Value = ID;
             if (CommonFunction.DataBaseConnectionType == "2")
@@ -73,7 +72,7 @@ namespace Member.MemberDAL
             }
             else
             {
-                DbHelper.RunProcedure("UP_CardUpgrade_Delete", commandParameters, out num);
+                DbHelper.RunProcedure("UP_CardUpgrade_Delete", commandParameters, out rowsAffected);
             }
             CommonFunction.WriteLog("取消卡级别调整,记录ID:" + ID, "会员卡管理");
         }
@@ -104,7 +103,7 @@ namespace Member.MemberDAL
                 upgrade.UpgradeType = dataSet.Tables[0].Rows[0]["UpgradeType"].ToString();
                 if (dataSet.Tables[0].Rows[0]["IsUpgrade"].ToString() != "")
                 {
-                    if ((dataSet.Tables[0].Rows[0]["IsUpgrade"].ToString() == "1") || (dataSet.Tables[0].Rows[0]["IsUpgrade"].ToString().ToLower() == "true"))
+                    if (dataSet.Tables[0].Rows[0]["IsUpgrade"].ToString() == "1" || dataSet.Tables[0].Rows[0]["IsUpgrade"].ToString().ToLower() == "true")
                     {
                         upgrade.IsUpgrade = true;
                     }
@@ -133,7 +132,7 @@ namespace Member.MemberDAL
             {
                 builder.Append(" and " + strWhere);
             }
-            if (((CommonFunction.OperateAllShops == false) && (CommonFunction.UserGroup != "超级管理员")))
+            if (CommonFunction.OperateAllShops == false && CommonFunction.UserGroup != "超级管理员")
             {
                 builder.Append(" and OID=" + CommonFunction.OrgID.ToString());
             }

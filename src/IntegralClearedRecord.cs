@@ -4,7 +4,6 @@ namespace Member.MemberDAL
     using System;
     using System.Data;
     using System.Data.SqlClient;
-    using System.Runtime.CompilerServices;
     using System.Text;
 
     public class IntegralClearedRecord

@@ -5,7 +5,6 @@ namespace Member.MemberDAL
     using System;
     using System.Data;
     using System.Data.SqlClient;
-    using System.Runtime.CompilerServices;
 
     public class MemberActivity
     {
