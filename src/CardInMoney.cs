@@ -340,12 +340,12 @@ namespace Member.MemberDAL
                     strSql.Append(" and " + strWhere);
                 }
             }
-            DataSet dt = new DataSet();
+            DataSet ds = new DataSet();
             if (CommonFunction.DataBaseConnectionType == "2")
-                DbHelper3.Query(strSql.ToString(), dt);
+                DbHelper3.Query(strSql.ToString(), ds);
             else
-                dt = DbHelper.Query(strSql.ToString());
-            return dt;
+                ds = DbHelper.Query(strSql.ToString());
+            return ds;
         }
 
         /// <summary>
@@ -370,12 +370,12 @@ namespace Member.MemberDAL
                     strSql.Append(" and " + strWhere);
                 }
             }
-            DataSet dt = new DataSet();
+            DataSet ds = new DataSet();
             if (CommonFunction.DataBaseConnectionType == "2")
-                DbHelper3.Query(strSql.ToString(), dt);
+                DbHelper3.Query(strSql.ToString(), ds);
             else
-                dt = DbHelper.Query(strSql.ToString());
-            return dt;
+                ds = DbHelper.Query(strSql.ToString());
+            return ds;
         }
 
         #endregion  成员方法
@@ -479,26 +479,26 @@ namespace Member.MemberDAL
             try
             {
                 string sql = "execute USP_CardInMoney_CardUpgradeReturn " + cardUpgradeID.ToString() + ",'" + (cardno ?? string.Empty).Replace("'", "''") + "'";
-                DataTable upgradeModel = new DataTable();
+                DataTable upgradeRecord = new DataTable();
                 if (CommonFunction.DataBaseConnectionType == "2")
-                    DbHelper3.Query(sql, upgradeModel);
+                    DbHelper3.Query(sql, upgradeRecord);
                 else
-                    upgradeModel = DbHelper.Query(sql).Tables[0];
-                if (upgradeModel.Rows.Count > 0)
+                    upgradeRecord = DbHelper.Query(sql).Tables[0];
+                if (upgradeRecord.Rows.Count > 0)
                 {
-                    Member.MemberModel.CardUpgrade upgradeModel01 = new Member.MemberModel.CardUpgrade();
+                    Member.MemberModel.CardUpgrade upgradeModel = new Member.MemberModel.CardUpgrade();
                     Member.MemberDAL.CardUpgrade upgradeDAL = new Member.MemberDAL.CardUpgrade();
-                    upgradeModel01.CardNo = cardno;
-                    upgradeModel01.CreateDate = System.DateTime.Now;
-                    upgradeModel01.Creator = "自动";
-                    upgradeModel01.CustomerName = cardModel.CustomerName;
-                    upgradeModel01.IsUpgrade = true;
-                    upgradeModel01.NewLevel = upgradeModel.Rows[0]["OldLevel"].ToString();
-                    upgradeModel01.OldLevel = upgradeModel.Rows[0]["NewLevel"].ToString();
-                    upgradeModel01.Reason = "充正自动降级";
-                    upgradeModel01.Remark = string.Empty;
-                    upgradeModel01.UpgradeType = "充正自动降级";
-                    upgradeDAL.Add(upgradeModel01);
+                    upgradeModel.CardNo = cardno;
+                    upgradeModel.CreateDate = System.DateTime.Now;
+                    upgradeModel.Creator = "自动";
+                    upgradeModel.CustomerName = cardModel.CustomerName;
+                    upgradeModel.IsUpgrade = true;
+                    upgradeModel.NewLevel = upgradeRecord.Rows[0]["OldLevel"].ToString();
+                    upgradeModel.OldLevel = upgradeRecord.Rows[0]["NewLevel"].ToString();
+                    upgradeModel.Reason = "充正自动降级";
+                    upgradeModel.Remark = string.Empty;
+                    upgradeModel.UpgradeType = "充正自动降级";
+                    upgradeDAL.Add(upgradeModel);
                 }
             }
             catch (Exception ex)
@@ -513,12 +513,12 @@ namespace Member.MemberDAL
         /// </summary>
         public DataSet GetIniData(string sql)
         {
-            DataSet dt = new DataSet();
+            DataSet ds = new DataSet();
             if (CommonFunction.DataBaseConnectionType == "2")
-                DbHelper3.Query(sql, dt);
+                DbHelper3.Query(sql, ds);
             else
-                dt = DbHelper.Query(sql);
-            return dt;
+                ds = DbHelper.Query(sql);
+            return ds;
         }
     }
 }

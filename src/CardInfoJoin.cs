@@ -101,12 +101,12 @@ namespace Member.MemberDAL
             {
                 strSql.Append(" where " + strWhere);
             }
-            DataSet dt = new DataSet();
+            DataSet ds = new DataSet();
             if (CommonFunction.DataBaseConnectionType == "2")
-                DbHelper3.Query(strSql.ToString(), dt);
+                DbHelper3.Query(strSql.ToString(), ds);
             else
-                dt = DbHelper.Query(strSql.ToString());
-            return dt;
+                ds = DbHelper.Query(strSql.ToString());
+            return ds;
         }
 
 
@@ -119,12 +119,12 @@ namespace Member.MemberDAL
         /// </summary>
         public DataSet GetJoinCardComboAndPresent(string sql)
         {
-            DataSet dt = new DataSet();
+            DataSet ds = new DataSet();
             if (CommonFunction.DataBaseConnectionType == "2")
-                DbHelper3.Query(sql, dt);
+                DbHelper3.Query(sql, ds);
             else
-                dt = DbHelper.Query(sql);
-            return dt;
+                ds = DbHelper.Query(sql);
+            return ds;
         }
         #endregion
     }

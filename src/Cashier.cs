@@ -113,12 +113,12 @@ namespace Member.MemberDAL
             if (Common.CommonFunction.CompanyNature == "汽车4S店")
                 strSql.AppendLine("    LEFT JOIN CarInfo ON Member.MemberID=CarInfo.MemberID");
             strSql.AppendLine("where CardNo='" + EscapeSql(cardno) + "'");
-            DataTable ds = new DataTable();
+            DataTable dt = new DataTable();
             if (CommonFunction.DataBaseConnectionType == "2")
-                DbHelper3.Query(strSql.ToString(), ds);
+                DbHelper3.Query(strSql.ToString(), dt);
             else
-                ds = DbHelper.Query(strSql.ToString()).Tables[0];
-            return ds;
+                dt = DbHelper.Query(strSql.ToString()).Tables[0];
+            return dt;
         }
         #endregion
 

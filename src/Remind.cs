@@ -302,15 +302,15 @@ namespace Member.MemberDAL
         public int SetRemindedRecord(string model, string memberID, string isAutomatic,
             string actualDate, bool isCall, bool isSms, string callDate, string smsDate, string callDate2, string callDate3)
         {
-            string sqListr = @"execute InsertRemindedRecord '" + EscapeSql(model) + "','" + EscapeSql(memberID) + "','" + EscapeSql(CommonFunction.UserName) + "','" + EscapeSql(isAutomatic) + "','" + EscapeSql(actualDate) + "'," +
+            string sqlstring = @"execute InsertRemindedRecord '" + EscapeSql(model) + "','" + EscapeSql(memberID) + "','" + EscapeSql(CommonFunction.UserName) + "','" + EscapeSql(isAutomatic) + "','" + EscapeSql(actualDate) + "'," +
                 (isCall ? "1" : "0") + "," + (isSms ? "1" : "0") + "," + (callDate.Trim() == string.Empty ? "Null" : "'" + EscapeSql(callDate) + "'") + "," +
                 (smsDate.Trim() == string.Empty ? "Null" : "'" + EscapeSql(smsDate) + "'") + @",0," + (callDate2.Trim() == string.Empty ? "Null" : "'" + EscapeSql(callDate2) + "'") + "," +
                 (callDate3.Trim() == string.Empty ? "Null" : "'" + EscapeSql(callDate3) + "'") + "";
 
             if (CommonFunction.DataBaseConnectionType == "2")
-                return DbHelper3.ExecuteNonQuery(sqListr);
+                return DbHelper3.ExecuteNonQuery(sqlstring);
             else
-                return DbHelper.ExecuteSql(sqListr);
+                return DbHelper.ExecuteSql(sqlstring);
         }
 
         /// <summary>

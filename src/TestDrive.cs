@@ -121,8 +121,8 @@ namespace Member.MemberDAL
                         new SqlParameter("@CardNo", SqlDbType.VarChar,30)			};
             Parameters[0].Value = model.CardNo;
 
-            int executeReuslt = DbHelper.RunProcedure("USP_TestDrive_Delete", Parameters, cnt);
-            if (executeReuslt == 0)
+            int executeResult = DbHelper.RunProcedure("USP_TestDrive_Delete", Parameters, cnt);
+            if (executeResult == 0)
             {
                 CommonFunction.WriteLog("删除试驾卡信息," +
                         "客户编号:" + model.MemberID +
