@@ -214,7 +214,7 @@ namespace Member.MemberDAL
             parameters[6].Value = model.SumInMoney;
             parameters[7].Value = model.BalanceMoney;
             parameters[8].Value = model.StartDate;
-            parameters[9].Value = (object)model.EndDate == null ? CommonFunction.DataBaseConnectionType == "2" ? (object)model.EndDate : "System.Byte[]" : (object)model.EndDate;
+            parameters[9].Value = model.EndDate == null ? CommonFunction.DataBaseConnectionType == "2" ? model.EndDate : "System.Byte[]" : model.EndDate;
             parameters[10].Value = model.Remark;
             parameters[11].Value = model.InitiateMode;
             parameters[12].Value = model.Creator;
@@ -285,7 +285,7 @@ namespace Member.MemberDAL
             parameters[6].Value = model.SumInMoney;
             parameters[7].Value = model.BalanceMoney;
             parameters[8].Value = model.StartDate;
-            parameters[9].Value = (object)model.EndDate == null ? CommonFunction.DataBaseConnectionType == "2" ? (object)model.EndDate : "System.Byte[]" : (object)model.EndDate;
+            parameters[9].Value = model.EndDate == null ? CommonFunction.DataBaseConnectionType == "2" ? model.EndDate : "System.Byte[]" : model.EndDate;
             parameters[10].Value = model.Remark;
             parameters[11].Value = model.InitiateMode;
             parameters[12].Value = model.Creator;
@@ -322,7 +322,7 @@ namespace Member.MemberDAL
             parameters[0].Value = model.CardNo;
             parameters[1].Value = model.CardTypeCode;
             parameters[2].Value = model.StartDate;
-            parameters[3].Value = (object)model.EndDate == null ? CommonFunction.DataBaseConnectionType == "2" ? (object)model.EndDate : "System.Byte[]" : (object)model.EndDate;
+            parameters[3].Value = model.EndDate == null ? CommonFunction.DataBaseConnectionType == "2" ? model.EndDate : "System.Byte[]" : model.EndDate;
             parameters[4].Value = model.Remark;
             parameters[5].Value = model.InitiateMode;
             parameters[6].Value = model.Creator;
@@ -351,7 +351,7 @@ namespace Member.MemberDAL
             parameters[0].Value = model.CardNo;
             parameters[1].Value = model.CardTypeCode;
             parameters[2].Value = model.StartDate;
-            parameters[3].Value = (object)model.EndDate == null ? CommonFunction.DataBaseConnectionType == "2" ? (object)model.EndDate : "System.Byte[]" : (object)model.EndDate;
+            parameters[3].Value = model.EndDate == null ? CommonFunction.DataBaseConnectionType == "2" ? model.EndDate : "System.Byte[]" : model.EndDate;
             parameters[4].Value = model.Remark;
             parameters[5].Value = model.InitiateMode;
             parameters[6].Value = model.Creator;

@@ -123,7 +123,7 @@ namespace Member.MemberDAL
 				model.CardNo=ds.Tables[0].Rows[0]["CardNo"].ToString();
 				if(ds.Tables[0].Rows[0]["Integral"].ToString()!="")
 				{
-                    model.Integral =(decimal)int.Parse(ds.Tables[0].Rows[0]["Integral"].ToString());
+                    model.Integral = int.Parse(ds.Tables[0].Rows[0]["Integral"].ToString());
 				}
 				model.AdjustType=ds.Tables[0].Rows[0]["AdjustType"].ToString();
 				model.Reason=ds.Tables[0].Rows[0]["Reason"].ToString();

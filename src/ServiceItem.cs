@@ -322,7 +322,7 @@ namespace Member.MemberDAL
                 model.BarCode = ds.Tables[0].Rows[0]["BarCode"];
                 model.OID = Convert.ToInt32(ds.Tables[0].Rows[0]["OID"]);
                 model.GroupPrice = ds.Tables[0].Rows[0]["GroupPrice"]  ;
-                model.GenerateTime = Convert.ToDateTime(Convert.IsDBNull(ds.Tables[0].Rows[0]["GenerateTime"]) ? (object)System.DateTime.Now : ds.Tables[0].Rows[0]["GenerateTime"]);
+                model.GenerateTime = Convert.ToDateTime(Convert.IsDBNull(ds.Tables[0].Rows[0]["GenerateTime"]) ? System.DateTime.Now : ds.Tables[0].Rows[0]["GenerateTime"]);
                 if (CommonFunction.CompanyNature == "服装行业")
                 {
                     model.StyleID = ds.Tables[0].Rows[0]["StyleID"];
